@@ -1,0 +1,333 @@
+using UnityEngine;
+using UnityEngine.SceneManagement;
+
+/// <summary>
+/// Inventory item that lowers the shown power and, in the match3 scene, lowers the knight's attack
+/// and sets 5% health drain.
+/// </summary>
+public class bloodyKnife : MonoBehaviour
+{
+    public int cost;
+    public Vector3 startPos;
+    mainInventoryScript main;
+    public bool eqOnce;
+    public bool equiped;
+    public bool activeDrag;
+    GameObject descript;
+    GameObject invCam;
+    SpriteRenderer rnd;
+    BoxCollider2D col;
+    /// <summary>
+    /// Power actually removed on equip, so unequip gives back the same amount.
+    /// </summary>
+    int am;
+
+    // Start is called before the first frame update
+    void Start()
+    {
+        if (SceneManager.GetActiveScene().name == "shop")
+        {
+            GameObject cs = transform.GetChild(1).gameObject;
+            cs.GetComponent<crystals>().col = cost;
+            cs.SetActive(true);
+        }
+
+        if (SceneManager.GetActiveScene().name == "match3")
+        {
+            itemFunc(GameObject.Find("knight").GetComponent<knightController>());
+            
+        }
+            if (SceneManager.GetActiveScene().name == "inventory")
+        {
+            invCam = GameObject.Find("invCamera");
+            col = GetComponent<BoxCollider2D>();
+            activeDrag = true;
+            main = GameObject.Find("Main Camera").GetComponent<mainInventoryScript>();
+            startPos = transform.position;
+            descript = transform.GetChild(0).gameObject;
+            rnd = GetComponent<SpriteRenderer>();
+            checkForEquip();
+        }
+    }
+
+    // Update is called once per frame
+    void Update()
+    {
+        if (activeDrag)
+        {
+            // am starts at 10 and is reset to 10 whenever it is 0.
+            if (am == 0) am = 10;
+            if (main.td)
+            {
+                if (col.enabled == true)
+                {
+                    col.enabled = false;
+                }
+            }
+            else if (col.enabled == false)
+            {
+                col.enabled = true;
+            }
+            if (equiped) {
+                if (!eqOnce)
+                {
+                    // Keeps power at least 1: above 10 takes am, from 2 to 10 takes down to 1
+                    // (power 7 gives am 6), at 1 or less nothing is taken.
+                    if (main.power > 10)
+                    {
+                        // Takes am, which may hold a smaller value left from an earlier clamp, not
+                        // always 10.
+                        main.power -= am;
+                    }
+                    else if (main.power > 1) {
+                        am = (main.power - 1);
+                        main.power -= am;
+                    }
+                    eqOnce = true;
+                }
+            }
+            else if (eqOnce == true)
+            {
+                // Gives back am; if power was 1 or less on equip nothing was taken, yet am is
+                // still added back.
+                main.power += am;
+                eqOnce = false;
+            }
+        }
+
+    }
+    public void checkForEquip()
+    {
+        // Only an object whose name contains "Slot" under the item counts as equipped.
+        GameObject itm = whatsHere(transform.position);
+        if (itm != null) {
+            if (itm.name.Contains("Slot"))
+            {
+                equiped = true;
+            }
+            else
+            {
+                equiped = false;
+            }
+        }
+        else
+        {
+            equiped = false;
+        }
+    } 
+    private void OnMouseDown()
+    {
+        if (activeDrag)
+        {
+            main.draggin = true;
+            startPos = transform.position;
+            gameObject.layer = LayerMask.NameToLayer("UI");
+            rnd.maskInteraction = SpriteMaskInteraction.None;
+            rnd.sortingOrder = 1001;
+            transform.localScale = new Vector3(0.12f, 0.12f, 0);
+            if (descript.activeSelf == true)
+            {
+                descript.SetActive(false);
+            }
+        }
+    }
+    private void OnMouseDrag()
+    {
+        if (activeDrag)
+        {
+            Vector2 mPos = Camera.main.ScreenToWorldPoint(new Vector2(Input.mousePosition.x, Input.mousePosition.y));
+            // Adds the inventory camera's y so the item follows the pointer in the scrolled list.
+            transform.position = new Vector2(mPos.x, mPos.y + invCam.transform.position.y);
+        }
+    }
+    private void OnMouseUp()
+    {
+        if (activeDrag)
+        {
+            main.draggin = false;
+            transform.localScale = new Vector3(0.1f, 0.1f, 0);
+            rnd.sortingOrder = 1000;
+            Vector2 mPos = Camera.main.ScreenToWorldPoint(new Vector2(Input.mousePosition.x, Input.mousePosition.y));
+            // Drops below y 1 get the scroll offset; higher ones are the fixed slot area.
+            if (mPos.y < 1f) mPos += new Vector2(0, invCam.transform.position.y);
+            GameObject hit = whatsHere(mPos);
+            // Field unequips, Slot equips, trash throws away, any other hit is swapped as an item.
+            if (hit != null) {
+                if (hit.name.Contains("Field"))
+                {
+                    if (equiped == true)
+                    {
+                        returnInSlot();
+                        unequip();
+                    }
+                    else
+                    {
+                        returnInInventory();
+                    }
+                }
+                else if (hit.name.Contains("Slot")) {
+                    if (equiped == true)
+                    {
+                        returnInSlot();
+                    }
+                    else
+                    {
+                        returnInInventory();
+                        equip(hit);
+                    }
+                }
+                else if (hit.name.Contains("trash"))
+                {
+                    throwAway(hit);
+                }
+                else {
+                    if (equiped == true)
+                    {
+                        returnInSlot();
+                    }
+                    else
+                    {
+                        returnInInventory();
+                    }
+                    switchItems(hit);
+                }
+            }
+            else if (equiped)
+            {
+                returnInSlot();
+            }
+            else
+            {
+                returnInInventory();
+            }
+        }
+    }
+    GameObject whatsHere(Vector2 pos) {
+        // Point test with the item's own collider disabled so it doesn't report itself.
+        Physics2D.queriesStartInColliders = true;
+        col.enabled = false;
+        RaycastHit2D hit = Physics2D.Raycast(pos, Vector2.zero);
+        col.enabled = true;
+        Physics2D.queriesStartInColliders = false;
+        if (hit.collider != null)
+        {
+            return hit.collider.gameObject;
+        }
+        return null;
+    }
+    public void returnItem()
+    {
+        if (equiped == true)
+        {
+            returnInSlot();
+        }
+        else
+        {
+            returnInInventory();
+        }
+    }
+    /// <summary>
+    /// Clearing equiped makes the next Update return am to power.
+    /// </summary>
+    public void destroed()
+    {
+        if (equiped) equiped = false;
+    }
+    void returnInSlot() {
+        transform.position = startPos;
+        if (descript.activeSelf == true)
+        {
+            descript.SetActive(false);
+        }
+        gameObject.layer = LayerMask.NameToLayer("level");
+        rnd.maskInteraction = SpriteMaskInteraction.None;
+    }
+    void returnInInventory()
+    {
+        transform.position = startPos;
+        if (descript.activeSelf == false)
+        {
+            descript.SetActive(true);
+        }
+        gameObject.layer = LayerMask.NameToLayer("Dialogs");
+        rnd.maskInteraction = SpriteMaskInteraction.VisibleInsideMask;
+    }
+    void equip(GameObject slot)
+    {
+        main.eq = true;
+        transform.position = new Vector3(slot.transform.position.x, slot.transform.position.y, 0f);
+        if (descript.activeSelf == true)
+        {
+            descript.SetActive(false);
+        }
+        gameObject.layer = LayerMask.NameToLayer("level");
+        rnd.maskInteraction = SpriteMaskInteraction.None;
+        checkForEquip();
+        main.shiftItemsUp();
+    }
+    void unequip()
+    {
+        main.uneq = true;
+        // Unequipped items stack 1 unit lower than the last; a last y of 0 or above 0.3 restarts
+        // at 0.3.
+        if (main.lastItemPosY != 0 && main.lastItemPosY <= 0.3f)
+        {
+            transform.position = new Vector3(-1.5f, main.lastItemPosY - 1f, 0);
+        }
+        else {
+            transform.position = new Vector3(-1.5f, 0.3f, 0);
+        }
+        main.lastItemPosY = transform.position.y;
+        if (descript.activeSelf == false)
+        {
+            descript.SetActive(true);
+        }
+        gameObject.layer = LayerMask.NameToLayer("Dialogs");
+        rnd.maskInteraction = SpriteMaskInteraction.VisibleInsideMask;
+        checkForEquip();
+    }
+    void throwAway(GameObject trash)
+    {
+        col.enabled = false;
+        trash.transform.GetChild(0).gameObject.SetActive(true);
+        main.td = true;
+        main.trowAwayItem = gameObject;
+    }
+    void switchItems(GameObject item2) {
+        main.sw = true;
+        Vector3 hitPos = item2.transform.position;
+        bool hitDescr = item2.transform.GetChild(0).gameObject.activeSelf;
+        int hitLayer = item2.layer;
+        SpriteMaskInteraction hitmask = item2.GetComponent<SpriteRenderer>().maskInteraction;
+        //Setting second item place and data
+        item2.transform.position = transform.position;
+        item2.transform.GetChild(0).gameObject.SetActive(descript.activeSelf);
+        item2.layer = gameObject.layer;
+        item2.GetComponent<SpriteRenderer>().maskInteraction = rnd.maskInteraction;
+        //Setting first item place and data
+        transform.position = hitPos;
+        descript.SetActive(hitDescr);
+        gameObject.layer = hitLayer;
+        rnd.maskInteraction = hitmask;
+        checkForEquip();
+        // SendMessage lets the other item be any item class.
+        item2.SendMessage("checkForEquip");
+    }
+
+    void itemFunc(knightController knt) {
+        if (knt != null)
+        {
+            // Same floor as in the inventory: attack never goes below 1 here, e.g. 6 becomes 1.
+            if (knt.atk > 10)
+            {
+                knt.atk -= 10;
+            }
+            else if (knt.atk > 1)
+            {
+                knt.atk -= (knt.atk - 1);
+            }
+            // Sets the drain to a fixed 5 instead of adding, so it does not grow with more calls.
+            knt.hpDrainPercent = 5;
+        }
+    }
+}

@@ -1,0 +1,11 @@
+using UnityEngine;
+
+public class inventoryButton : MonoBehaviour
+{
+    public bool inv;
+
+    private void OnMouseUpAsButton()
+    {
+        inv = true;
+    }
+}

@@ -1,0 +1,120 @@
+using UnityEngine;
+using UnityEngine.SceneManagement;
+
+public class inventoryCameraScript : MonoBehaviour
+{
+    public GameObject mainscript;
+    public GameObject downArrow, upArrow;
+    public float startTrashold;
+    public float endTrashold;
+
+    mainInventoryScript mn;
+    mainShopScript mn2;
+    float maxY;
+    bool draggin;
+    bool cantDrag;
+    bool fade;
+    bool moving;
+    // Start is called before the first frame update
+    void Start()
+    {
+        if (SceneManager.GetActiveScene().name.Contains("inventory"))
+        {
+            mn = mainscript.GetComponent<mainInventoryScript>();
+        }
+
+        if (SceneManager.GetActiveScene().name.Contains("shop"))
+        {
+            mn2 = mainscript.GetComponent<mainShopScript>();
+        }
+    }
+
+    // Update is called once per frame
+    void Update()
+    {
+        if (mn != null)
+        {
+            draggin = mn.draggin;
+            fade = mn.fade.activeSelf;
+            if (mn.lastItemPosY != maxY)
+            {
+                maxY = mn.lastItemPosY;
+            }
+
+        }
+        else if (mn2 != null)
+        {
+            draggin = mn2.canv.activeSelf;
+            fade = mn2.fade.activeSelf;
+            if (mn2.lastItemPosY != maxY)
+            {
+                maxY = mn2.lastItemPosY;
+            }
+        }
+
+        if (transform.position.y >= 0)
+        {
+            upArrow.SetActive(false);
+        }
+        else
+        {
+            upArrow.SetActive(true);
+        }
+
+        if (transform.position.y <= (maxY+endTrashold))
+        {
+            downArrow.SetActive(false);
+        }
+        else
+        {
+            downArrow.SetActive(true);
+        }
+
+        if (!upArrow.activeSelf && !downArrow.activeSelf)
+        {
+            cantDrag = true;
+            if (transform.position.y != 0)
+            {
+                transform.position = Vector3.Lerp(transform.position, new Vector3(0, 0, -10), Time.deltaTime * 10);
+            }
+        }
+        else
+        {
+            cantDrag = false;
+        }
+
+        if (!fade && !draggin && !cantDrag && Input.touchCount > 0 && Input.GetTouch(0).phase == TouchPhase.Moved)
+        {
+            Vector2 touchDeltaPosition = Input.GetTouch(0).deltaPosition;
+            Vector2 touchPos = Camera.main.ScreenToWorldPoint(Input.GetTouch(0).position);
+
+            if (touchPos.y < startTrashold)
+            {
+                transform.Translate(0, -touchDeltaPosition.y * Time.deltaTime * .5f, 0);
+            }
+        }
+     
+
+        if (!cantDrag)
+        {
+            if (transform.position.y > 0)
+            {
+                if (transform.position.y > maxY+endTrashold)
+                {
+                    transform.position = Vector3.Lerp(transform.position, new Vector3(0, 0, -10), Time.deltaTime * 10);
+                }
+            }
+        }
+
+        if (!cantDrag)
+        {
+            if (transform.position.y < 0)
+            {
+                if (transform.position.y < (maxY+endTrashold))
+                {
+                    transform.position = Vector3.Lerp(transform.position, new Vector3(0, maxY+endTrashold, -10), Time.deltaTime * 10);
+                }
+            }
+        }
+    }
+}

@@ -1,0 +1,301 @@
+using UnityEngine;
+using UnityEngine.SceneManagement;
+
+/// <summary>
+/// Armour item: when equipped in the inventory it adds 200 hp and 100 shield, and in battle it
+/// raises the knight's hp and defence by the same amounts.
+/// </summary>
+public class ironMail : MonoBehaviour {
+	public int cost;
+    public Vector3 startPos;
+	mainInventoryScript main;
+	
+	public bool eqOnce;
+	public bool equiped;
+	public bool activeDrag;
+
+	GameObject descript, invCam;
+	SpriteRenderer rnd;
+	BoxCollider2D col;
+	
+	void Start()
+	{	
+		if (SceneManager.GetActiveScene().name == "shop")
+		{
+			GameObject crys = transform.GetChild(1).gameObject;
+			crys.GetComponent<crystals>().col = cost;
+			crys.SetActive(true);
+		}
+		
+		if (SceneManager.GetActiveScene().name == "match3")
+		{
+			itemFunc(GameObject.Find("knight").GetComponent<knightController>());
+		}
+		
+		if (SceneManager.GetActiveScene().name == "inventory")
+		{
+			invCam = GameObject.Find("invCamera");
+            col = GetComponent<BoxCollider2D>();
+			activeDrag = true;
+			main = GameObject.Find("Main Camera").GetComponent<mainInventoryScript>();
+			startPos = transform.position;
+			descript = transform.GetChild(0).gameObject;
+            rnd = GetComponent<SpriteRenderer>();
+			checkForEquip();
+		}
+	}
+
+	void Update()
+	{
+		if (activeDrag)
+		{
+			// main.td disables every item collider during a throw-away and re-enables them once it
+			// is cleared.
+			if (main.td)
+			{
+				if (col.enabled) { col.enabled = false; }
+			}
+			else
+			{
+				if (!col.enabled) { col.enabled = true; }
+			}
+			//активировать или дезактивировать буст
+			if (equiped)
+			{
+				// eqOnce guards the +200 hp and +100 shield so they are added once on equip and
+				// removed once on unequip, keeping main.hp and main.shield balanced.
+				if (!eqOnce)
+				{
+					main.hp += 200;
+					main.shield += 100; //теперь есть щит
+					eqOnce = true;
+				}
+			}
+			else
+			{
+				if (eqOnce)
+				{
+					main.hp -= 200;
+					main.shield -= 100;
+					eqOnce = false;
+				}
+			}
+		}
+	}
+
+	public void checkForEquip()
+	{
+		GameObject slot = whatsHere(transform.position);
+		if (slot != null)
+		{
+			if (slot.name.Contains("Slot")) { equiped = true; }
+			else { equiped = false; }
+		}
+		else { equiped = false; }
+	}
+
+	void OnMouseDown()
+	{
+		if (activeDrag)
+		{
+			main.draggin = true;
+			startPos = transform.position;
+			gameObject.layer = LayerMask.NameToLayer("UI"); //toFront;
+			rnd.maskInteraction = SpriteMaskInteraction.None;
+			rnd.sortingOrder = 1001;
+
+			transform.localScale = new Vector3(0.12f, 0.12f, 0);
+			if (descript.activeSelf) { descript.SetActive(false); }
+		}
+	}
+
+	void OnMouseDrag()
+	{
+		if (activeDrag)
+		{
+            Vector2 mousePos = Camera.main.ScreenToWorldPoint(new Vector2(Input.mousePosition.x, Input.mousePosition.y));
+            transform.position = new Vector2(mousePos.x, mousePos.y + invCam.transform.position.y);
+		}
+	}
+
+	void OnMouseUp()
+	{
+		if (activeDrag)
+		{
+			main.draggin = false;
+			transform.localScale = new Vector3(0.1f, 0.1f, 0);
+			rnd.sortingOrder = 1000;
+
+			Vector2 mousePos = Camera.main.ScreenToWorldPoint(new Vector2(Input.mousePosition.x, Input.mousePosition.y));
+			// The inventory camera offset is added only when the raw y is below 1.
+			if (mousePos.y < 1f) { mousePos += new Vector2(0f, invCam.transform.position.y); }
+			
+			GameObject whats = whatsHere(mousePos);
+
+			if (whats != null)
+			{
+				//если в поле
+				if (whats.name.Contains("Field"))
+				{
+					if (equiped)
+					{
+						returnInSlot();
+						unequip();
+					}
+					else { returnInInventory(); }
+				}
+				
+				//если в слот
+				else if (whats.name.Contains("Slot"))
+				{
+					//если предмет экипирован, надевать на другой слот нельзя
+					if (equiped) { returnInSlot(); }
+					else
+					{
+						returnInInventory();
+						equip(whats);
+					}
+				}
+
+				//если в корзину
+				else if(whats.name.Contains("trash"))
+				{
+					throwAway(whats);
+				}
+				
+				//если там что-то есть (другой предмет) то меняемся
+				else
+				{
+					// The item is reset to its own place before swapping so switchItems exchanges
+					// clean positions, layers and masks.
+					if (equiped) { returnInSlot(); }
+					else { returnInInventory(); }
+					switchItems(whats);                                                                             
+				}
+			}
+
+			//если в никуда то вернуть на место
+			else
+			{
+				if (equiped) { returnInSlot(); }
+				else { returnInInventory(); }
+			}
+		}
+	}
+
+	GameObject whatsHere(Vector2 pos)
+	{
+		Physics2D.queriesStartInColliders = true;
+		// The own collider is switched off for the zero-length cast so the hit is the slot, field,
+		// trash or item beneath, not this item.
+		col.enabled = false;
+		RaycastHit2D hit = Physics2D.Raycast(pos, Vector2.zero);
+		col.enabled = true;
+		Physics2D.queriesStartInColliders = false;
+
+		if (hit.collider != null) { return hit.collider.gameObject; }
+		return null;
+	}
+
+	public void returnItem()
+	{
+		if (equiped) { returnInSlot(); }
+		else { returnInInventory(); }
+	}
+
+	public void destroed()
+	{
+		if (equiped) { equiped = false; }
+	}
+
+	void returnInSlot()
+	{		
+		transform.position = startPos;
+		if (descript.activeSelf) { descript.SetActive(false); }
+		gameObject.layer = LayerMask.NameToLayer("level");
+		rnd.maskInteraction = SpriteMaskInteraction.None;
+	}
+
+	void returnInInventory()
+	{		
+		transform.position = startPos;
+		if (!descript.activeSelf) { descript.SetActive(true); }
+		gameObject.layer = LayerMask.NameToLayer("Dialogs");
+		rnd.maskInteraction = SpriteMaskInteraction.VisibleInsideMask;
+	}
+	
+	//экипировать предмет
+	void equip(GameObject slot)
+	{
+		main.eq = true;
+		transform.position = new Vector3(slot.transform.position.x, slot.transform.position.y, 0);
+		if (descript.activeSelf) { descript.SetActive(false); }
+		gameObject.layer = LayerMask.NameToLayer("level");
+		rnd.maskInteraction = SpriteMaskInteraction.None;
+		checkForEquip();
+		main.shiftItemsUp();
+	}
+
+	//снять с игрока предмет и вернуть на поле
+	void unequip()
+	{
+		main.uneq = true;
+		// Each unequipped item goes 1 unit below the previous one at x = -1.5, starting from 0.3
+		// when the stored y is 0 or above 0.3.
+		if (main.lastItemPosY != 0 && main.lastItemPosY <= 0.3f)
+		{
+			transform.position = new Vector3(-1.5f, main.lastItemPosY - 1.0f, 0);
+		}
+		else { transform.position = new Vector3(-1.5f, 0.3f, 0); }
+		main.lastItemPosY = transform.position.y;
+				
+		if (!descript.activeSelf) { descript.SetActive(true); }
+		gameObject.layer = LayerMask.NameToLayer("Dialogs");
+		rnd.maskInteraction = SpriteMaskInteraction.VisibleInsideMask;
+		checkForEquip();
+	}
+
+	//выкинуть предмет
+	void throwAway(GameObject trash)
+	{
+		col.enabled = false;
+		//анимация выкидывания
+		trash.transform.GetChild(0).gameObject.SetActive(true);
+		// main.trowAwayItem records this object for the trash step; td stays set until main clears
+		// it.
+		main.td = true;
+		main.trowAwayItem = gameObject;
+	}
+
+	//смена предметов местами
+	void switchItems(GameObject item2)
+	{
+		main.sw = true;
+        Vector3 newPos1 = new Vector3(transform.position.x, transform.position.y, transform.position.z);
+        bool ds1  = descript.activeSelf;
+        int layer1 = gameObject.layer;
+        SpriteMaskInteraction maskInter1 = rnd.maskInteraction;
+
+        transform.position = item2.transform.position;
+        descript.SetActive(item2.transform.GetChild(0).gameObject.activeSelf);
+        gameObject.layer = item2.layer;
+        rnd.maskInteraction = item2.GetComponent<SpriteRenderer>().maskInteraction;
+
+        item2.transform.position = newPos1;
+		item2.transform.GetChild(0).gameObject.SetActive(ds1);
+		item2.layer = layer1;
+		item2.GetComponent<SpriteRenderer>().maskInteraction = maskInter1;
+		checkForEquip();
+		item2.SendMessage("checkForEquip");
+	}
+	
+	void itemFunc(knightController knt)
+	{
+		if (knt != null)
+		{
+			knt.plusHP += 200;
+			// plusDef mirrors the 100 shield added in the inventory.
+			knt.plusDef += 100;
+		}
+	}
+}

@@ -1,0 +1,11 @@
+using UnityEngine;
+
+public class plusScript : MonoBehaviour
+{
+    public GameObject canv;
+
+    private void OnMouseDown()
+    {
+        canv.SetActive(true);
+    }
+}
