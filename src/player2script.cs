@@ -53,13 +53,12 @@ public class player2script : MonoBehaviour
         knightStatusBar = Instantiate(StatusBar, new Vector3(transform.position.x + 1.3f, transform.position.y + 1.5f, transform.position.z), Quaternion.identity, transform);
         knightStatusBar.transform.localScale = new Vector3(80, 60, 0);
         tmp = knightStatusBar.GetComponent<statusBar>();
-        // Stats are pushed to the bar only here, so later changes to hp, def or sp do not show on
-        // the bar.
         statusbarCheck();
     }
 
     void Update()
     {
+        statusbarCheck();
         if (!d)
         {
             if (hit)
