@@ -25,20 +25,20 @@ public static class Player
         if (!Engine.Quit) Engine.ApplicationQuit();
     }
 
-    /// <summary>Project settings, the data folder, then the scene start.</summary>
-    public static void Start(string dataDir)
+    /// <summary>Project settings, the data folder, then the first scene.</summary>
+    public static void Start(string dataDir, string scene = "start")
     {
+        Engine.Boot();
         Directory.CreateDirectory(dataDir);
         Application.persistentDataPath = Path.GetFullPath(dataDir);
         Array.Clear(LayerMask.names);
         string[] layers = { "Default", "TransparentFX", "Ignore Raycast", null, "Water", "UI", null, null, null, "level", "weaps", "dead", "mobs", "Dialogs" };
         layers.CopyTo(LayerMask.names, 0);
         Physics2D.queriesStartInColliders = false;
-        Engine.Boot();
         Debug.Output = s => Out.WriteLine(s);
         Engine.SceneLoaded = n => Out.WriteLine("scene " + n);
         Scenes.Register();
-        Engine.Build("start");
+        Engine.Build(scene);
     }
 
     public static void Command(string line)

@@ -11,6 +11,7 @@ public static partial class Scenes
     public static void Register()
     {
         Engine.Scenes["start"] = StartScene;
+        Engine.Scenes["stageSelect"] = StageSelectScene;
     }
 
     // ---------------------------------------------------------------- helpers

@@ -14,13 +14,13 @@ sealed class Game
     public readonly StringWriter Output = new StringWriter();
     string File => Path.Combine(Dir, "data.ini");
 
-    public Game(gameData save = null, int seed = 1)
+    public Game(gameData save = null, int seed = 1, string scene = "start")
     {
         Directory.CreateDirectory(Dir);
         if (save != null) Save = save;
         UnityEngine.Random.InitState(seed);
         Player.Out = Output;
-        Player.Start(Dir);
+        Player.Start(Dir, scene);
     }
 
     public Game Run(params string[] commands)

@@ -32,7 +32,7 @@ namespace UnityEngine
         internal static void Register(GameObject g) => objects.Add(g);
         internal static IEnumerable<GameObject> Objects() => objects.Where(g => !g.destroyed);
         /// <summary>A scene object by name, live or not.</summary>
-        public static GameObject Any(string name) => objects.FirstOrDefault(g => !g.destroyed && !g.prefab && g.name == name);
+        public static GameObject Any(string name) => objects.FirstOrDefault(g => !g.destroyed && !g.inPrefab && g.name == name);
         public static IEnumerable<GameObject> Live() => objects.Where(g => g.live).ToList();
         internal static IEnumerable<T> LiveComponents<T>() where T : Component =>
             objects.Where(g => g.live).SelectMany(g => g.components.OfType<T>()).Where(c => !c.destroyed).ToList();
@@ -50,6 +50,7 @@ namespace UnityEngine
         {
             Unload();
             Quit = quitAsked = false;
+            logged.Clear();
             Time.time = 0; Time.frameCount = 0;
             held = wasHeld = false; pressed = null; keys.Clear(); touches = new Touch[0];
         }
@@ -134,9 +135,18 @@ namespace UnityEngine
             }
             catch (TargetInvocationException e)
             {
-                System.Runtime.ExceptionServices.ExceptionDispatchInfo.Capture(e.InnerException).Throw();
-                throw;
+                LogException(e.InnerException, m.GetType().Name + "." + name);
+                return null;
             }
+        }
+
+        static readonly HashSet<string> logged = new HashSet<string>();
+
+        /// <summary>As the engine's console does: a script's exception is logged (repeats collapsed) and the frame goes on.</summary>
+        static void LogException(Exception e, string where)
+        {
+            var line = $"{e.GetType().Name}: {e.Message} (in {where})";
+            if (logged.Add(line)) Debug.Log(line + Environment.NewLine + string.Join(Environment.NewLine, (e.StackTrace ?? "").Split('\n').Take(3)));
         }
 
         // ---------------------------------------------------------------- destroy
@@ -262,7 +272,10 @@ namespace UnityEngine
             {
                 if (c.owner.destroyed || c.owner.gameObject.destroyed) break;
                 var top = c.stack.Peek();
-                if (!top.MoveNext()) { c.stack.Pop(); continue; }
+                bool more;
+                try { more = top.MoveNext(); }
+                catch (Exception e) { LogException(e, c.owner.GetType().Name + " coroutine"); c.stack.Clear(); break; }
+                if (!more) { c.stack.Pop(); continue; }
                 if (top.Current is IEnumerator inner) { c.stack.Push(inner); continue; }
                 c.wait = top.Current;
                 c.phase = phase;

@@ -50,7 +50,8 @@ namespace UnityEngine
 
         public bool activeSelf => active;
         public bool activeInHierarchy => active && (transform.parent == null || transform.parent.gameObject.activeInHierarchy);
-        internal bool live => !destroyed && !prefab && activeInHierarchy;
+        internal bool inPrefab => prefab || (transform.parent != null && transform.parent.gameObject.inPrefab);
+        internal bool live => !destroyed && activeInHierarchy && !inPrefab;
 
         public void SetActive(bool value)
         {
