@@ -12,6 +12,8 @@ public static partial class Scenes
     {
         Engine.Scenes["start"] = StartScene;
         Engine.Scenes["stageSelect"] = StageSelectScene;
+        Engine.Scenes["shop"] = ShopScene;
+        Engine.Scenes["inventory"] = InventoryScene;
     }
 
     // ---------------------------------------------------------------- helpers

@@ -10,7 +10,7 @@ public class PurchaseManager : MonoBehaviour, IStoreListener
 {
     public static event Action<PurchaseEventArgs> OnPurchaseConsumable;
 
-    static readonly string[] consumables = { "silent_hero.5_crystals", "silent_hero.12_crystals", "silent_hero.35_crystals" };
+    public static readonly string[] consumables = { "silent_hero.5_crystals", "silent_hero.12_crystals", "silent_hero.35_crystals" };
 
     IStoreController controller;
 

@@ -141,4 +141,11 @@ namespace UnityEngine.UI
         public Sprite sprite;
         public Color color = Color.white;
     }
+
+    /// <summary>A UI button: its click (Press, sent by the player) calls what onClick holds.</summary>
+    public class Button : MonoBehaviour
+    {
+        public System.Action onClick;
+        void Press() => onClick?.Invoke();
+    }
 }
