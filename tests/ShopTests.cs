@@ -34,7 +34,8 @@ public class ShopTests
         Assert.False(buttons[0].GetComponent<BoxCollider2D>().enabled);
         g.Run("key Escape", "wait 1");
         Assert.EndsWith("scene start", g.Output.ToString().Trim());
-        Assert.Equal((4, new List<int> { 3 }), (g.Save.userCrystals, g.Save.inventoryItems));
+        Assert.Equal(4, g.Save.userCrystals);
+        Assert.Equal(new List<int> { 3 }, g.Save.inventoryItems);
     }
 
     [Fact]
