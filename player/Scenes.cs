@@ -14,6 +14,7 @@ public static partial class Scenes
         Engine.Scenes["stageSelect"] = StageSelectScene;
         Engine.Scenes["shop"] = ShopScene;
         Engine.Scenes["inventory"] = InventoryScene;
+        Engine.Scenes["match3"] = Match3Scene;
     }
 
     // ---------------------------------------------------------------- helpers

@@ -116,6 +116,7 @@ namespace UnityEngine
         public static readonly string[] names = new string[32];
         public static int NameToLayer(string layerName) => Array.IndexOf(names, layerName);
         public static implicit operator int(LayerMask m) => m.value;
+        public override string ToString() => value.ToString();
         public static implicit operator LayerMask(int v) => new LayerMask { value = v };
     }
 }
