@@ -45,6 +45,12 @@ public static class Player
     {
         var a = Split(line);
         if (a.Count == 0) return;
+        try { Run(a); }
+        catch (ArgumentException e) { Out.WriteLine(e.Message); }
+    }
+
+    static void Run(List<string> a)
+    {
         switch (a[0])
         {
             case "wait": Wait(Num(a[1])); break;

@@ -1,7 +1,7 @@
 using UnityEngine;
 
 /// <summary>
-/// Match clock shown as MM:SS from Time.time minus the total stopped time; the colon blinks each
+/// Match clock shown as MM:SS from Time.timeSinceLevelLoad minus the total stopped time; the colon blinks each
 /// second.
 /// </summary>
 public class timerScript : MonoBehaviour
@@ -38,8 +38,8 @@ public class timerScript : MonoBehaviour
             currentTimeScale = Time.timeScale;
         }
         // The time while stopped is taken away only after runTimer adds deadTime to fullDeadTime.
-        min = (int)(((Time.time - fullDeadTime) / 60));
-        sec = (int)(Time.time - fullDeadTime - min * 60);
+        min = (int)(((Time.timeSinceLevelLoad - fullDeadTime) / 60));
+        sec = (int)(Time.timeSinceLevelLoad - fullDeadTime - min * 60);
 
         if (!stoped)
         {
@@ -85,7 +85,7 @@ public class timerScript : MonoBehaviour
         else
         {
             // Stopped time builds up here and is committed once, in runTimer.
-            deadTime = Time.time - stopedtime;
+            deadTime = Time.timeSinceLevelLoad - stopedtime;
         }
 
         // The clock moves 0.4 left to make room for the back button, which shows only after the
@@ -136,7 +136,7 @@ public class timerScript : MonoBehaviour
     /// </summary>
     public void stopTimer()
     {
-        stopedtime = Time.time;
+        stopedtime = Time.timeSinceLevelLoad;
         stoped = true;
     }
 

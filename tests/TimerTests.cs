@@ -11,7 +11,7 @@ public class TimerTests
             .Run("wait 1", "tap stageButton", "wait 2", "tap stageIcon", "wait 1.2", "wait 3");
         var timer = Game.Find<timerScript>("timer");
         string Clock() => string.Concat(timer.minutes.Concat(timer.seconds).Select(r => r.sprite.name));
-        Assert.Equal("00" + ((int)Time.time).ToString("00"), Clock());
+        Assert.Equal("0003", Clock());
 
         g.Run("tap timer");
         Assert.Equal(0, Time.timeScale);

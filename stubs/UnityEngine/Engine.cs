@@ -51,7 +51,7 @@ namespace UnityEngine
             Unload();
             Quit = quitAsked = false;
             logged.Clear();
-            Time.time = 0; Time.frameCount = 0;
+            Time.time = 0; Time.frameCount = 0; Time.levelLoaded = 0;
             held = wasHeld = false; pressed = null; keys.Clear(); touches = new Touch[0];
         }
 
@@ -66,6 +66,7 @@ namespace UnityEngine
         {
             Unload();
             Scene = name;
+            Time.levelLoaded = Time.time;
             loading = true;
             try { Scenes[name](); } finally { loading = false; }
             foreach (var g in objects.ToList()) if (g.live) AwakeTree(g);
@@ -414,6 +415,8 @@ namespace UnityEngine
     public static class Time
     {
         public static float time { get; internal set; }
+        internal static float levelLoaded;
+        public static float timeSinceLevelLoad => time - levelLoaded;
         public static float deltaTime { get; internal set; }
         public static float timeScale { get; set; } = 1f;
         public static int frameCount { get; internal set; }
