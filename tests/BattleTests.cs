@@ -137,20 +137,41 @@ public class BattleTests
         Assert.True(GameObject.Find("deathDialog(Clone)") == null);
     }
 
-    [Theory]
-    [InlineData(29, 31, 290, 145)]
-    [InlineData(30, 32, 500, 250)]
-    public void WornItemsActInBattleTheSecondFromLevelThirty(int level, int atk, int maxHp, int maxDef)
-    {
-        Battle(level, 1, 2).Run("wait 0.1");
-        Assert.Equal((atk, maxHp, maxDef), (Knight.atk, Knight.maxHp, Knight.maxDef));
-    }
+    static string Effects(knightController k) =>
+        $"atk{k.atk} hp{k.plusHP} def{k.plusDef} reflect{k.reflectPercent} x{k.hpUpMultiplier}{k.defUpMultiplier}{k.spUpMultiplier}{k.expUpMultiplier}{k.expDownMultiplier}" +
+        $" drain{k.hpDrainPercent},{k.spDrainPercent} {k.notFreezeInShield} {k.lowHpShield} drop{k.crystalDropChance}";
 
     [Fact]
-    public void EmeraldRingAddsSpOverTime()
+    public void EachWornItemActsInBattleAsItsItemFuncSays()
     {
-        Battle(5, 10).Run("wait 4");
-        Assert.True(Knight.sp >= 4);
+        string[] expected =
+        {
+            "atk32 hp0 def0 reflect0 x11111 drain0,0 False False drop10", "atk30 hp200 def100 reflect0 x11111 drain0,0 False False drop10",
+            "atk30 hp0 def100 reflect25 x11111 drain0,0 False False drop10", "atk30 hp0 def0 reflect0 x21111 drain0,0 False False drop10",
+            "atk40 hp0 def0 reflect0 x11111 drain0,0 False False drop10", "atk30 hp0 def0 reflect0 x12111 drain0,0 False False drop10",
+            "atk30 hp0 def50 reflect0 x11111 drain0,0 True False drop10", "atk30 hp0 def0 reflect0 x11111 drain0,0 False True drop10",
+            "atk50 hp0 def0 reflect0 x11111 drain0,5 False False drop10", "atk30 hp0 def0 reflect0 x11111 drain0,0 False False drop10",
+            "atk30 hp500 def0 reflect0 x11111 drain0,0 True False drop10", "atk80 hp0 def0 reflect0 x11111 drain0,0 False False drop10",
+            "atk30 hp0 def0 reflect0 x11112 drain0,0 False False drop1", "atk20 hp0 def0 reflect0 x11111 drain5,0 False False drop10",
+            "atk30 hp100 def0 reflect0 x11111 drain0,0 False False drop10", "atk30 hp0 def0 reflect0 x11121 drain0,0 False False drop10",
+            "atk30 hp0 def0 reflect0 x11111 drain0,0 False False drop10", "atk30 hp0 def0 reflect0 x11211 drain0,0 False False drop10",
+            "atk30 hp0 def0 reflect0 x11111 drain0,0 False False drop10",
+        };
+        for (int i = 1; i <= 19; i++)
+        {
+            Battle(30, 0, i).Run("wait 0.1");
+            Assert.Equal(expected[i - 1], Effects(Knight));
+            if (i == 10 || i == 17)
+            {
+                Knight.hp = 200;
+                Player.Wait(3.1f);
+                Assert.True(i == 10 ? Knight.sp >= 4 : Knight.hp > 200, Scenes.ItemList[i - 1].name);
+            }
+        }
+        Battle(29, 1, 2).Run("wait 0.1");
+        Assert.Equal((31, 290, 145), (Knight.atk, Knight.maxHp, Knight.maxDef));
+        Battle(30, 1, 2).Run("wait 0.1");
+        Assert.Equal((32, 500, 250), (Knight.atk, Knight.maxHp, Knight.maxDef));
     }
 
     [Fact]
