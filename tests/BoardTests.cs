@@ -18,7 +18,7 @@ public class BoardTests
         typeof(deskController).GetMethod(method, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).Invoke(Desk, args);
 
     static GameObject Tile(int i, int j) => Engine.Live().Single(g => g.name == "tile(Clone)" && g.GetComponent<BoxCollider2D>().enabled
-        && Mathf.Abs(g.transform.position.x - (-3.5f + i)) < 0.01f && Mathf.Abs(g.transform.position.y - (-24.5f + j)) < 0.01f);
+        && System.Math.Abs(g.transform.position.x - (-3.5f + i)) < 0.01f && System.Math.Abs(g.transform.position.y - (-24.5f + j)) < 0.01f);
 
     static string Type(int i, int j) => Player.State(Tile(i, j).GetComponent<Animator>());
 

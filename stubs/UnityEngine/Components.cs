@@ -7,7 +7,7 @@ namespace UnityEngine
 {
     public class Sprite : Object { }
 
-    public enum SpriteMaskInteraction { None, VisibleInsideMask, VisibleOutsideMask }
+    public enum SpriteMaskInteraction { None, VisibleInsideMask }
 
     public class SpriteRenderer : Behaviour
     {

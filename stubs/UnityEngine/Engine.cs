@@ -265,8 +265,6 @@ namespace UnityEngine
             return c;
         }
 
-        internal static void StopCoroutines(MonoBehaviour m) => coroutines.RemoveAll(c => c.owner == m);
-
         static void Step(Coroutine c)
         {
             while (c.stack.Count > 0)
@@ -441,7 +439,7 @@ namespace UnityEngine
     }
 
     public enum KeyCode { None, Escape }
-    public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
+    public enum TouchPhase { Began, Moved, Ended }
 
     public struct Touch
     {

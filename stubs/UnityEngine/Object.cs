@@ -89,8 +89,6 @@ namespace UnityEngine
             foreach (var m in GetComponents<MonoBehaviour>()) Engine.Call(m, methodName, value);
         }
 
-        public bool CompareTag(string t) => tag == t;
-
         public static GameObject Find(string name) => Engine.Objects().FirstOrDefault(g => g.live && g.name == name);
     }
 
@@ -118,12 +116,9 @@ namespace UnityEngine
         internal readonly List<(string method, float due)> invokes = new List<(string, float)>();
 
         public void Invoke(string methodName, float time) => invokes.Add((methodName, Time.time + time));
-        public void CancelInvoke() => invokes.Clear();
-        public bool IsInvoking(string methodName) => invokes.Any(i => i.method == methodName);
 
         public Coroutine StartCoroutine(IEnumerator routine) => Engine.Start(this, routine);
         public Coroutine StartCoroutine(string methodName) => Engine.Start(this, (IEnumerator)Engine.Call(this, methodName, null));
-        public void StopAllCoroutines() => Engine.StopCoroutines(this);
 
         internal override void Reset() { awoken = started = false; invokes.Clear(); }
     }
@@ -135,7 +130,6 @@ namespace UnityEngine
         public Vector3 localPosition;
         public Vector3 localScale = Vector3.one;
         public Quaternion rotation = Quaternion.identity;
-        public Quaternion localRotation { get => rotation; set => rotation = value; }
 
         public Vector3 lossyScale => parentT == null ? localScale : Vector3.Scale(parentT.lossyScale, localScale);
 

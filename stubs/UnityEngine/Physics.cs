@@ -18,7 +18,6 @@ namespace UnityEngine
     public struct ColliderDistance2D
     {
         public float distance { get; internal set; }
-        public bool isOverlapped => distance < 0;
     }
 
     public abstract class Collider2D : Behaviour
