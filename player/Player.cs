@@ -97,8 +97,10 @@ public static class Player
                 }
             case "show":
                 {
-                    var g = GameObject.Find(a[1]) ?? Engine.Any(a[1]);
-                    Out.Write(g == null ? "no object " + a[1] + "\n" : Show(g));
+                    var all = Engine.Live().Where(o => o.name == a[1]).ToList();
+                    if (all.Count == 0 && Engine.Any(a[1]) != null) all.Add(Engine.Any(a[1]));
+                    if (all.Count == 0) Out.WriteLine("no object " + a[1]);
+                    foreach (var g in all) Out.Write(Show(g));
                     break;
                 }
             case "pause":
