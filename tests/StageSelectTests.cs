@@ -32,7 +32,7 @@ public class StageSelectTests
         Assert.Equal(0, g.Save.stage);
         g.Run("tap stageIcon", "wait 1.2");
         Assert.Equal(1, g.Save.stage);
-        Assert.Contains("'match3'", g.Output.ToString().Split("stageSelect")[1].Replace("scene match3", "'match3'"));
+        Assert.EndsWith("scene match3", g.Output.ToString().Trim());
     }
 
     [Theory]
