@@ -38,7 +38,7 @@ public static partial class Scenes
         g.Renderer(); g.Audio();
         var atk = Clip("atack", 0.6f, false, ranged ? new string[0] : new[] { "weapon" });
         g.Anim(Ctrl(name, Clip("move"), atk, Clip("die", 0.5f, false)));
-        var bullet = new RuntimeAnimatorController();
+        RuntimeAnimatorController bullet = null;
         if (ranged)
         {
             var spot = Obj("fireSpot", 0.6f, 0.2f, g.transform).Box(0.3f, 0.2f, true);

@@ -41,7 +41,6 @@ namespace UnityEngine
         public static GameObject Prefab(GameObject g)
         {
             g.prefab = true;
-            foreach (Transform c in g.transform) Prefab(c.gameObject);
             return g;
         }
 
@@ -167,7 +166,6 @@ namespace UnityEngine
                 foreach (var c in g.components.ToList()) Kill(c);
                 g.destroyed = true;
                 g.transform.SetParentKeep(null);
-                coroutines.RemoveAll(c => c.owner.gameObject == g || (object)c.owner.gameObject == g);
             }
             else if (o is Transform) o.destroyed = true;
             else if (o is Component c)

@@ -155,7 +155,6 @@ namespace UnityEngine
             {
                 if (rb.isKinematic || dt == 0) continue;
                 rb.velocity = new Vector2(rb.velocity.x, rb.velocity.y - 9.81f * rb.gravityScale * dt);
-                if (rb.gameObject.layer == dead && dead >= 0) { rb.transform.position += (Vector3)(rb.velocity * dt); continue; }
                 rb.transform.position += (Vector3)(rb.velocity * dt);
                 foreach (var a in live.Where(c => body[c] == rb && !c.isTrigger))
                     foreach (var b in live.Where(c => body[c] != rb && !c.isTrigger))
