@@ -43,6 +43,7 @@ public static partial class Scenes
         {
             var spot = Obj("fireSpot", 0.6f, 0.2f, g.transform).Box(0.3f, 0.2f, true);
             spot.tag = "weap";
+            spot.layer = LayerMask.NameToLayer("weaps");
             spot.Renderer();
             spot.Anim(Ctrl("fireSpot", Clip("still")));
             var rb = spot.Add<Rigidbody2D>();
@@ -103,10 +104,11 @@ public static partial class Scenes
         Emote(knight.transform, 0.6f, 2.3f);
         Obj("shield", 0, 1.2f, knight.transform).Renderer();
         var range = Obj("atkRange", -0.8f, 1.2f, knight.transform).Box(0.6f, 1, true);
+        range.layer = knight.layer;
         range.Add<atkChecker>().knt = knight;
         kc.runningSpeed = 2; kc.shieldSprite = Sprite("shield"); kc.StatusBar = bar; kc.knightPoints = pts; kc.hitEffect = hit;
         kc.atkAnim = atk; kc.defUpMultiplier = kc.spUpMultiplier = kc.expUpMultiplier = kc.expDownMultiplier = kc.hpUpMultiplier = 1;
-        kc.crystalDropChance = 10;
+        kc.crystalDropChance = 0.5f;
         kc.atackSound = Sound("atack"); kc.lvUpSound = Sound("lvlup"); kc.specialSound = Sound("special"); kc.dieSound = Sound("dead");
 
         var levelCam = Obj("level Camera", -1, 3, null, -10);

@@ -35,6 +35,7 @@ public static class Player
         string[] layers = { "Default", "TransparentFX", "Ignore Raycast", null, "Water", "UI", null, null, null, "level", "weaps", "dead", "mobs", "Dialogs" };
         layers.CopyTo(LayerMask.names, 0);
         Physics2D.queriesStartInColliders = false;
+        for (int layer = 1; layer < 32; layer++) Physics2D.IgnoreLayerCollision(LayerMask.NameToLayer("dead"), layer);
         Debug.Output = s => Out.WriteLine(s);
         Engine.SceneLoaded = n => Out.WriteLine("scene " + n);
         Scenes.Register();

@@ -124,6 +124,7 @@ public class BattleTests
         Assert.Equal(0, g.Save.userExp);
 
         g = Battle(3);
+        var y = Knight.transform.position.y;
         Knight.hp = 0;
         g.Run("wait 3.5");
         Advertisement.result = ShowResult.Failed;
@@ -135,6 +136,9 @@ public class BattleTests
         Assert.False(Knight.d);
         Assert.Equal(Knight.maxHp, Knight.hp);
         Assert.True(GameObject.Find("deathDialog(Clone)") == null);
+        g.Run("wait 30");
+        Assert.Equal(y, Knight.transform.position.y, 0.05f);
+        Assert.True(Knight.exp > 0);
     }
 
     static string Effects(knightController k) =>
@@ -146,16 +150,16 @@ public class BattleTests
     {
         string[] expected =
         {
-            "atk32 hp0 def0 reflect0 x11111 drain0,0 False False drop10", "atk30 hp200 def100 reflect0 x11111 drain0,0 False False drop10",
-            "atk30 hp0 def100 reflect25 x11111 drain0,0 False False drop10", "atk30 hp0 def0 reflect0 x21111 drain0,0 False False drop10",
-            "atk40 hp0 def0 reflect0 x11111 drain0,0 False False drop10", "atk30 hp0 def0 reflect0 x12111 drain0,0 False False drop10",
-            "atk30 hp0 def50 reflect0 x11111 drain0,0 True False drop10", "atk30 hp0 def0 reflect0 x11111 drain0,0 False True drop10",
-            "atk50 hp0 def0 reflect0 x11111 drain0,5 False False drop10", "atk30 hp0 def0 reflect0 x11111 drain0,0 False False drop10",
-            "atk30 hp500 def0 reflect0 x11111 drain0,0 True False drop10", "atk80 hp0 def0 reflect0 x11111 drain0,0 False False drop10",
-            "atk30 hp0 def0 reflect0 x11112 drain0,0 False False drop1", "atk20 hp0 def0 reflect0 x11111 drain5,0 False False drop10",
-            "atk30 hp100 def0 reflect0 x11111 drain0,0 False False drop10", "atk30 hp0 def0 reflect0 x11121 drain0,0 False False drop10",
-            "atk30 hp0 def0 reflect0 x11111 drain0,0 False False drop10", "atk30 hp0 def0 reflect0 x11211 drain0,0 False False drop10",
-            "atk30 hp0 def0 reflect0 x11111 drain0,0 False False drop10",
+            "atk32 hp0 def0 reflect0 x11111 drain0,0 False False drop0.5", "atk30 hp200 def100 reflect0 x11111 drain0,0 False False drop0.5",
+            "atk30 hp0 def100 reflect25 x11111 drain0,0 False False drop0.5", "atk30 hp0 def0 reflect0 x21111 drain0,0 False False drop0.5",
+            "atk40 hp0 def0 reflect0 x11111 drain0,0 False False drop0.5", "atk30 hp0 def0 reflect0 x12111 drain0,0 False False drop0.5",
+            "atk30 hp0 def50 reflect0 x11111 drain0,0 True False drop0.5", "atk30 hp0 def0 reflect0 x11111 drain0,0 False True drop0.5",
+            "atk50 hp0 def0 reflect0 x11111 drain0,5 False False drop0.5", "atk30 hp0 def0 reflect0 x11111 drain0,0 False False drop0.5",
+            "atk30 hp500 def0 reflect0 x11111 drain0,0 True False drop0.5", "atk80 hp0 def0 reflect0 x11111 drain0,0 False False drop0.5",
+            "atk30 hp0 def0 reflect0 x11112 drain0,0 False False drop1", "atk20 hp0 def0 reflect0 x11111 drain5,0 False False drop0.5",
+            "atk30 hp100 def0 reflect0 x11111 drain0,0 False False drop0.5", "atk30 hp0 def0 reflect0 x11121 drain0,0 False False drop0.5",
+            "atk30 hp0 def0 reflect0 x11111 drain0,0 False False drop0.5", "atk30 hp0 def0 reflect0 x11211 drain0,0 False False drop0.5",
+            "atk30 hp0 def0 reflect0 x11111 drain0,0 False False drop0.5",
         };
         for (int i = 1; i <= 19; i++)
         {

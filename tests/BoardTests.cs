@@ -75,6 +75,9 @@ public class BoardTests
         SetBoard((0, 0, 4), (1, 0, 4), (2, 1, 4));
         g.Run(At(2, 1), At(2, 0), "wait 0.3");
         Assert.Equal("freeze", Player.State(k.GetComponent<Animator>()));
+        var x = k.transform.position.x;
+        g.Run("wait 0.6");
+        Assert.Equal(x, k.transform.position.x, 0.5f);
     }
 
     [Fact]

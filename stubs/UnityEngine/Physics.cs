@@ -1,5 +1,6 @@
 // Stand-in for the game engine's 2D physics: box colliders, raycasts, point queries, bodies that
-// fall and stand on solid colliders, and trigger messages.
+// fall, stand on solid colliders and lose speed to friction there, the layer collision matrix, and
+// trigger messages.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -75,6 +76,7 @@ namespace UnityEngine
         public Vector2 velocity;
         public bool isKinematic;
         public float gravityScale = 1;
+        internal bool grounded;
     }
 
     public struct RaycastHit2D
@@ -92,6 +94,16 @@ namespace UnityEngine
         public static bool queriesStartInColliders = true;
         static readonly List<Collider2D> colliders = new List<Collider2D>();
         static readonly HashSet<(Collider2D, Collider2D)> touching = new HashSet<(Collider2D, Collider2D)>();
+        static readonly int[] ignored = new int[32];
+
+        /// <summary>The project's layer collision matrix: whether colliders of the two layers meet.</summary>
+        public static void IgnoreLayerCollision(int layer1, int layer2, bool ignore = true)
+        {
+            ignored[layer1] = ignore ? ignored[layer1] | 1 << layer2 : ignored[layer1] & ~(1 << layer2);
+            ignored[layer2] = ignore ? ignored[layer2] | 1 << layer1 : ignored[layer2] & ~(1 << layer1);
+        }
+
+        static bool Meet(Collider2D a, Collider2D b) => (ignored[a.gameObject.layer] & 1 << b.gameObject.layer) == 0;
 
         internal static void Add(Collider2D c) => colliders.Add(c);
         internal static void Clear() { colliders.Clear(); touching.Clear(); }
@@ -144,20 +156,24 @@ namespace UnityEngine
 
         static bool Overlap(Bounds a, Bounds b) => a.min.x < b.max.x && b.min.x < a.max.x && a.min.y < b.max.y && b.min.y < a.max.y;
 
-        /// <summary>One physics step: bodies fall and move, solid colliders push them out, triggers are told.</summary>
+        /// <summary>
+        /// One physics step: bodies fall, lose speed to friction where they stood and move, solid colliders push
+        /// them out, triggers are told.
+        /// </summary>
         internal static void Step()
         {
             float dt = Time.deltaTime;
-            int dead = LayerMask.NameToLayer("dead");
-            var live = Live().Where(c => c.gameObject.layer != dead || dead < 0).ToList();
+            var live = Live();
             var body = live.ToDictionary(c => c, c => c.attachedRigidbody);
             foreach (var rb in Engine.LiveComponents<Rigidbody2D>())
             {
                 if (rb.isKinematic || dt == 0) continue;
-                rb.velocity = new Vector2(rb.velocity.x, rb.velocity.y - 9.81f * rb.gravityScale * dt);
+                float vx = rb.grounded ? Math.Sign(rb.velocity.x) * Math.Max(0, Math.Abs(rb.velocity.x) - 0.4f * 9.81f * dt) : rb.velocity.x;
+                rb.velocity = new Vector2(vx, rb.velocity.y - 9.81f * rb.gravityScale * dt);
+                rb.grounded = false;
                 rb.transform.position += (Vector3)(rb.velocity * dt);
                 foreach (var a in live.Where(c => body[c] == rb && !c.isTrigger))
-                    foreach (var b in live.Where(c => body[c] != rb && !c.isTrigger))
+                    foreach (var b in live.Where(c => body[c] != rb && !c.isTrigger && Meet(a, c)))
                     {
                         Bounds x = a.bounds, y = b.bounds;
                         if (!Overlap(x, y)) continue;
@@ -173,6 +189,7 @@ namespace UnityEngine
                             float s = x.center.y < y.center.y ? -1 : 1;
                             rb.transform.position += new Vector3(0, s * oy);
                             if (rb.velocity.y * s < 0) rb.velocity = new Vector2(rb.velocity.x, 0);
+                            rb.grounded |= s > 0;
                         }
                     }
             }
@@ -181,7 +198,7 @@ namespace UnityEngine
                 for (int j = i + 1; j < live.Count; j++)
                 {
                     Collider2D a = live[i], b = live[j];
-                    if (!(a.isTrigger || b.isTrigger) || (body[a] == null && body[b] == null) || body[a] == body[b]) continue;
+                    if (!(a.isTrigger || b.isTrigger) || (body[a] == null && body[b] == null) || body[a] == body[b] || !Meet(a, b)) continue;
                     if (Overlap(a.bounds, b.bounds)) now.Add((a, b));
                 }
             foreach (var (a, b) in now)
