@@ -22,11 +22,13 @@ public static partial class Scenes
         weared2.Renderer();
         Obj("frame", 2.2f, 2.5f, weared2.transform).Renderer();
         Obj("lock", 2.2f, 2.5f, weared2.transform, 0.5f).Off().Renderer();
-        Obj("itemField", -1.5f, -1.5f, null, 1).Box(1.2f, 8).Renderer();
+        var bag = Obj("itemField", -1.5f, -9, null, 1).Box(1.2f, 20);
+        bag.Renderer();
         var trash = Obj("trash", 1.5f, -3.5f, null, 1).Box(1, 1);
         trash.Renderer();
         var dialog = Obj("trashDialog", 0.5f, -1.5f, trash.transform, -1).Box(3, 1.5f).Off();
         dialog.Renderer();
+        bag.layer = trash.layer = dialog.layer = LayerMask.NameToLayer("UI");
 
         var knight = Obj("knight", 1.6f, 1);
         knight.Renderer();
@@ -34,8 +36,7 @@ public static partial class Scenes
         Obj("shield", 1.6f, 1, knight.transform).Off().Renderer();
         var emotion = Emote(null, 2.3f, 1.8f);
 
-        var invCam = Obj("invCamera", 0, 0, null, -10);
-        invCam.Add<Camera>();
+        var invCam = ListCamera(cam);
         var up = Obj("upArrow", -1.5f, 0.9f, invCam.transform); up.Renderer();
         var down = Obj("downArrow", -1.5f, -4.6f, invCam.transform); down.Renderer();
         var ics = invCam.Add<inventoryCameraScript>();

@@ -112,7 +112,7 @@ public static partial class Scenes
         kc.atackSound = Sound("atack"); kc.lvUpSound = Sound("lvlup"); kc.specialSound = Sound("special"); kc.dieSound = Sound("dead");
 
         var levelCam = Obj("level Camera", -1, 3, null, -10);
-        levelCam.Add<Camera>();
+        levelCam.Add<Camera>().depth = -1;
         var kcam = levelCam.Add<knightCamera>();
         kcam.Target = knight.transform; kcam.offset = new Vector3(-1, 3, 0);
 

@@ -40,6 +40,7 @@ public static class Player
         Engine.SceneLoaded = n => Out.WriteLine("scene " + n);
         Scenes.Register();
         Engine.Build(scene);
+        Engine.Frame();
     }
 
     public static void Command(string line)
@@ -129,19 +130,19 @@ public static class Player
     static float Num(string s) => float.Parse(s, CultureInfo.InvariantCulture);
     static bool IsNum(List<string> a, int i) => i < a.Count && float.TryParse(a[i], NumberStyles.Float, CultureInfo.InvariantCulture, out _);
 
-    /// <summary>A live object's name (the centre of its collider) or world coordinates X Y, as screen pixels of the main camera.</summary>
+    /// <summary>
+    /// A live object's name (the centre of its collider, seen by the camera that draws it) or world coordinates
+    /// X Y of the main camera, as screen pixels.
+    /// </summary>
     static Vector2 Target(List<string> a, int i, out int next)
     {
-        Vector3 world;
-        if (IsNum(a, i) && IsNum(a, i + 1)) { world = new Vector3(Num(a[i]), Num(a[i + 1])); next = i + 2; }
-        else
-        {
-            var g = GameObject.Find(a[i]) ?? throw new ArgumentException("no object " + a[i]);
-            var c = g.GetComponent<Collider2D>();
-            world = c != null ? c.bounds.center : g.transform.position;
-            next = i + 1;
-        }
-        return Camera.main.WorldToScreenPoint(world);
+        next = i + 2;
+        if (IsNum(a, i) && IsNum(a, i + 1)) return Camera.main.WorldToScreenPoint(new Vector3(Num(a[i]), Num(a[i + 1])));
+        next = i + 1;
+        var g = GameObject.Find(a[i]) ?? throw new ArgumentException("no object " + a[i]);
+        var c = g.GetComponent<Collider2D>();
+        var cam = Camera.allCameras.OrderByDescending(k => k.depth).First(k => (k.cullingMask & 1 << g.layer) != 0);
+        return cam.WorldToScreenPoint(c != null ? c.bounds.center : g.transform.position);
     }
 
     static List<string> Split(string line)

@@ -55,6 +55,20 @@ public static partial class Scenes
         return g.AddComponent<Camera>();
     }
 
+    /// <summary>
+    /// invCamera: it draws the scrolling list (the layers UI and Dialogs) above the main camera, which no longer
+    /// sees them.
+    /// </summary>
+    static GameObject ListCamera(Camera main)
+    {
+        var g = Obj("invCamera", 0, 0, null, -10);
+        var cam = g.Add<Camera>();
+        cam.depth = 1;
+        cam.cullingMask = 1 << LayerMask.NameToLayer("UI") | 1 << LayerMask.NameToLayer("Dialogs");
+        main.cullingMask = ~cam.cullingMask;
+        return g;
+    }
+
     static SpriteRenderer[] Digits(GameObject parent, int n, float dx = 0.3f)
     {
         return Enumerable.Range(0, n).Select(i =>

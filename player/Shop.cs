@@ -15,6 +15,7 @@ public static partial class Scenes
         buy.Renderer();
         buy.Add<buyButton>();
         var yes = Obj("yes", 0, 0, buy.transform, -1).Box(1.2f, 0.8f).Off();
+        buy.layer = yes.layer = LayerMask.NameToLayer("UI");
         yes.Renderer();
         yes.Add<yesNoDialog>();
 
@@ -43,8 +44,7 @@ public static partial class Scenes
         var woopsButton = Obj("woopsButton", 0, 0, null, -2).Off();
         woopsButton.Renderer();
 
-        var invCam = Obj("invCamera", 0, 0, null, -10);
-        invCam.Add<Camera>();
+        var invCam = ListCamera(cam);
         var up = Obj("upArrow", 0, 3.6f, invCam.transform); up.Renderer();
         var down = Obj("downArrow", 0, -4.6f, invCam.transform); down.Renderer();
         var ics = invCam.Add<inventoryCameraScript>();

@@ -56,6 +56,17 @@ public class InventoryTests
         Assert.Equal(new List<int> { 2 }, g.Save.inventoryItems);
     }
 
+    [Fact]
+    public void AfterAScrollDropsLandOnWhatTheScreenShows()
+    {
+        var g = Inventory(5, 1, 2, 3, 4, 5, 6, 7, 8, 9).Run("swipe 0 200", "wait 0.2", "swipe 0 200", "wait 0.2");
+        Assert.True(GameObject.Find("invCamera").transform.position.y < -1.5f);
+        g.Run("drag ironMail(Clone) trash", "wait 0.1", "tap trashDialog", "wait 0.5");
+        Assert.True(GameObject.Find("ironMail(Clone)") == null);
+        g.Run("drag tornyShield(Clone) healthPotion(Clone)", "wait 0.2", "key Escape", "wait 1");
+        Assert.Equal(new List<int> { 1, 4, 3, 5, 6, 7, 8, 9 }, g.Save.inventoryItems);
+    }
+
     [Theory]
     [InlineData(29, 0)]
     [InlineData(30, 1)]

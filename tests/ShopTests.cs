@@ -75,11 +75,13 @@ public class ShopTests
     }
 
     [Fact]
-    public void SwipeScrollsTheItemListWithinItsEnds()
+    public void SwipeScrollsTheItemListWithinItsEndsAndATapBuysTheRowShownThere()
     {
-        var g = Shop(0).Run("swipe 0 300");
+        var g = Shop(10).Run("swipe 0 300");
         var cam = GameObject.Find("invCamera").transform;
         Assert.True(cam.position.y < -1);
+        g.Run("tap 1.7 1.8", "wait 0.1", "tap 1.7 1.8", "wait 0.1");
+        Assert.Equal(10 - 8, Main.userCrystals);
         g.Run("swipe 0 -3000", "wait 1");
         Assert.InRange(cam.position.y, -0.05f, 0.05f);
     }

@@ -38,7 +38,11 @@ namespace UnityEngine
     public class Camera : Behaviour
     {
         public float orthographicSize = 5;
-        public static Camera main => Engine.LiveComponents<Camera>().Where(c => c.enabled && c.tag == "MainCamera").LastOrDefault();
+        /// <summary>Cameras draw from the lowest depth up; each sees the layers of its cullingMask.</summary>
+        public float depth;
+        public int cullingMask = -1;
+        public static Camera main => allCameras.Where(c => c.tag == "MainCamera").LastOrDefault();
+        public static Camera[] allCameras => Engine.LiveComponents<Camera>().Where(c => c.enabled).ToArray();
 
         public Vector3 ScreenToWorldPoint(Vector3 p)
         {

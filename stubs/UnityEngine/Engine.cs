@@ -381,12 +381,9 @@ namespace UnityEngine
             }
         }
 
-        static GameObject Pick()
-        {
-            var cam = Camera.main;
-            if (cam == null) return null;
-            return Physics2D.At(cam.ScreenToWorldPoint(mouse), ~0)?.gameObject;
-        }
+        /// <summary>What is under the pointer, looking through the cameras from the highest depth down.</summary>
+        static GameObject Pick() =>
+            Camera.allCameras.OrderByDescending(c => c.depth).Select(c => Physics2D.At(c.ScreenToWorldPoint(mouse), c.cullingMask)).FirstOrDefault(c => c != null)?.gameObject;
     }
 
     public sealed class Coroutine
