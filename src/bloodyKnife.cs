@@ -55,8 +55,8 @@ public class bloodyKnife : MonoBehaviour
     {
         if (activeDrag)
         {
-            // am starts at 10 and is reset to 10 whenever it is 0.
-            if (am == 0) am = 10;
+            // am is 10 while the item is not worn.
+            if (!eqOnce) am = 10;
             if (main.td)
             {
                 if (col.enabled == true)
@@ -75,21 +75,19 @@ public class bloodyKnife : MonoBehaviour
                     // (power 7 gives am 6), at 1 or less nothing is taken.
                     if (main.power > 10)
                     {
-                        // Takes am, which may hold a smaller value left from an earlier clamp, not
-                        // always 10.
                         main.power -= am;
                     }
                     else if (main.power > 1) {
                         am = (main.power - 1);
                         main.power -= am;
                     }
+                    else am = 0;
                     eqOnce = true;
                 }
             }
             else if (eqOnce == true)
             {
-                // Gives back am; if power was 1 or less on equip nothing was taken, yet am is
-                // still added back.
+                // Gives back am, what equip took.
                 main.power += am;
                 eqOnce = false;
             }

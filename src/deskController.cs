@@ -164,7 +164,7 @@ public class deskController : MonoBehaviour
         {
             // The ray starts one unit below the bottom row and goes up, so the first hit is the
             // lowest tile in column i. Each later hit starts from the tile found before.
-            RaycastHit2D hit = Physics2D.Raycast(new Vector2(startPosX + i, startPosY - 1), Vector2.up,Mathf.Infinity,layerMask);
+            RaycastHit2D hit = Physics2D.Raycast(new Vector2(startPosX + (i + i * offset.x), startPosY - 1), Vector2.up,Mathf.Infinity,layerMask);
             for (int j = 0; j < ySize; j++)
             {
                 if (hit)

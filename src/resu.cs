@@ -30,8 +30,8 @@ public class resu : MonoBehaviour
 
     public void ShowRewardedAd()
     {
-        // showing blocks repeat taps while an ad is pending and is reset only when the ad does not
-        // finish.
+        // showing blocks repeat taps while an ad is pending and is reset when no ad is shown or it
+        // does not finish.
         showing = true;
         if (Advertisement.IsReady("rewardedVideo"))
         {
@@ -43,7 +43,7 @@ public class resu : MonoBehaviour
         }
         else
         {
-            // When no ad is ready showing stays true, so this button no longer responds.
+            showing = false;
             woops.SetActive(true);
         }
     }

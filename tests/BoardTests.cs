@@ -59,6 +59,20 @@ public class BoardTests
     }
 
     [Fact]
+    public void ASpacedBoardIsReadColumnByColumn()
+    {
+        Battle();
+        Desk.offset = new Vector2(0.1f, 0);
+        Desk.StartCoroutine((IEnumerator)Call("generateDesk"));
+        Player.Wait(1);
+        var tiles = (GameObject[,])typeof(deskController).GetField("tiles", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(Desk);
+        var grid = (byte[,])Call("getGrid");
+        for (int i = 0; i < 8; i++)
+            for (int j = 0; j < 8; j++)
+                Assert.Equal(Player.State(tiles[i, j].GetComponent<Animator>()), types[grid[i, j]]);
+    }
+
+    [Fact]
     public void EachTileTypeActsOnTheKnight()
     {
         var g = Battle(2);

@@ -42,6 +42,13 @@ public class InventoryTests
     }
 
     [Fact]
+    public void BloodyKnifeGivesBackOnlyThePowerItTook()
+    {
+        var g = Inventory(1, 14).Run("drag bloodyKnife(Clone) weared1Slot", "wait 0.2", "drag bloodyKnife(Clone) -1.5 -4.8", "wait 0.2");
+        Assert.Equal((1, 10, 5), Stats());
+    }
+
+    [Fact]
     public void TrashThrowsAwayOnConfirmAndReturnsTheItemOtherwise()
     {
         var g = Inventory(5, 1, 2);
