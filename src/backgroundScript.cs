@@ -157,7 +157,7 @@ public class backgroundScript : MonoBehaviour
         if (File.Exists(Application.persistentDataPath + "/data.ini"))
         {
             BinaryFormatter bf = new BinaryFormatter();
-            FileStream file = File.Open(Application.persistentDataPath + "/data.ini", FileMode.Open);
+            using FileStream file = File.Open(Application.persistentDataPath + "/data.ini", FileMode.Open);
             tmp = (gameData)bf.Deserialize(file);
             file.Close();
             return true;

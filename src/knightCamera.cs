@@ -9,6 +9,11 @@ public class knightCamera : MonoBehaviour {
 
     Vector3 originalPos;
 
+    void Start()
+    {
+        originalPos = transform.localPosition;
+    }
+
     // Update is called once per frame
     void Update()
     {
@@ -16,9 +21,9 @@ public class knightCamera : MonoBehaviour {
         // Height comes from the offset alone, so the camera never follows the target vertically.
         newPos.y = offset.y;
         newPos.z = -10f;
-        transform.position = Vector3.Lerp(transform.position, newPos, FollowSpeed * Time.deltaTime);
-        // Captured after the lerp each frame, so the shake jitters around the followed position
-        // rather than accumulating.
+        transform.position = Vector3.Lerp(originalPos, newPos, FollowSpeed * Time.deltaTime);
+        // Captured after the lerp each frame, and the lerp starts from it, so the shake jitters
+        // around the followed position rather than accumulating.
         originalPos = transform.localPosition;
         if (shakeDuration > 0)
         {

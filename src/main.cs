@@ -81,7 +81,7 @@ public class main : MonoBehaviour
     private void Update()
     {
         if (Input.GetKeyDown(KeyCode.Escape)) backbutton();
-        if (inv.inv && !fade.activeSelf)
+        if (inv != null && inv.inv && !fade.activeSelf)
         {
             inv.gameObject.GetComponent<AudioSource>().volume = tmp.sfxVolume;
             inv.gameObject.GetComponent<AudioSource>().Play();
@@ -126,7 +126,7 @@ public class main : MonoBehaviour
         if (File.Exists(Application.persistentDataPath + "/data.ini"))
         {
             BinaryFormatter bf = new BinaryFormatter();
-            FileStream file = File.Open(Application.persistentDataPath + "/data.ini", FileMode.Open);
+            using FileStream file = File.Open(Application.persistentDataPath + "/data.ini", FileMode.Open);
             tmp = (gameData)bf.Deserialize(file);
             file.Close();
             return true;

@@ -236,7 +236,7 @@ public class mainShopScript : MonoBehaviour
         if (File.Exists(Application.persistentDataPath + "/data.ini"))
         {
             BinaryFormatter bf = new BinaryFormatter();
-            FileStream file = File.Open(Application.persistentDataPath + "/data.ini", FileMode.Open);
+            using FileStream file = File.Open(Application.persistentDataPath + "/data.ini", FileMode.Open);
             tmp = (gameData)bf.Deserialize(file);
             file.Close();
             return true;

@@ -28,9 +28,10 @@ public class statusBar : MonoBehaviour
         hpBar = transform.GetChild(1).gameObject.GetComponent<statusBarHP>();
         spBar = transform.GetChild(2).gameObject.GetComponent<statusBarSP>();
 
-        curDef = def;
-        curHp = hp;
-        curSp = sp;
+        // -1 matches no value, so the first Update fills all three bars.
+        curDef = -1;
+        curHp = -1;
+        curSp = -1;
     }
     void Update()
     {
