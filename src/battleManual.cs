@@ -20,9 +20,9 @@ public class battleManual : MonoBehaviour
     {
         if (SceneManager.GetActiveScene().name == "shop")
         {
-            GameObject bn = transform.GetChild(1).gameObject;
-            bn.GetComponent<crystals>().col = cost;
-            bn.SetActive(true);
+            GameObject crys = transform.GetChild(1).gameObject;
+            crys.GetComponent<crystals>().col = cost;
+            crys.SetActive(true);
         }
 
         if (SceneManager.GetActiveScene().name == "match3")
@@ -312,28 +312,28 @@ public class battleManual : MonoBehaviour
     {
         main.sw = true;
 
-        Vector3 copyPos1 = new Vector3(transform.position.x, transform.position.y, transform.position.z);
-        bool dialState1;
+        Vector3 item1Pos = new Vector3(transform.position.x, transform.position.y, transform.position.z);
+        bool item1Desc;
         if (descript.activeSelf)
         {
-            dialState1 = true;
+            item1Desc = true;
         }
         else
         {
-            dialState1 = false;
+            item1Desc = false;
         }
-        int layer1 = gameObject.layer;
-        SpriteMaskInteraction maskInt1 = rnd.maskInteraction;
+        int item1layer = gameObject.layer;
+        SpriteMaskInteraction item1mask = rnd.maskInteraction;
 
         transform.position = item2.transform.position;
         descript.SetActive(item2.transform.GetChild(0).gameObject.activeSelf);
         gameObject.layer = item2.layer;
         rnd.maskInteraction = item2.GetComponent<SpriteRenderer>().maskInteraction;
 
-        item2.transform.position = copyPos1;
-        item2.transform.GetChild(0).gameObject.SetActive(dialState1);
-        item2.layer = layer1;
-        item2.GetComponent<SpriteRenderer>().maskInteraction = maskInt1;
+        item2.transform.position = item1Pos;
+        item2.transform.GetChild(0).gameObject.SetActive(item1Desc);
+        item2.layer = item1layer;
+        item2.GetComponent<SpriteRenderer>().maskInteraction = item1mask;
 
         checkForEquip();
         item2.SendMessage("checkForEquip");

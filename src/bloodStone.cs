@@ -26,9 +26,9 @@ public class bloodStone : MonoBehaviour
         {
             // Child 1 is expected to hold the crystals price display; child 0 is the description
             // used in the inventory.
-            GameObject cs = transform.GetChild(1).gameObject;
-            cs.GetComponent<crystals>().col = cost;
-            cs.SetActive(true);
+            GameObject crys = transform.GetChild(1).gameObject;
+            crys.GetComponent<crystals>().col = cost;
+            crys.SetActive(true);
         }
 
         if (SceneManager.GetActiveScene().name == "match3")

@@ -27,9 +27,9 @@ public class bloodyKnife : MonoBehaviour
     {
         if (SceneManager.GetActiveScene().name == "shop")
         {
-            GameObject cs = transform.GetChild(1).gameObject;
-            cs.GetComponent<crystals>().col = cost;
-            cs.SetActive(true);
+            GameObject crys = transform.GetChild(1).gameObject;
+            crys.GetComponent<crystals>().col = cost;
+            crys.SetActive(true);
         }
 
         if (SceneManager.GetActiveScene().name == "match3")

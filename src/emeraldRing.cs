@@ -25,8 +25,8 @@ public class emeraldRing : MonoBehaviour
     {
         if (SceneManager.GetActiveScene().name == "shop")
         {
-            GameObject tmp = transform.GetChild(1).gameObject;
-            tmp.GetComponent<crystals>().col = cost; tmp.SetActive(true);
+            GameObject crys = transform.GetChild(1).gameObject;
+            crys.GetComponent<crystals>().col = cost; crys.SetActive(true);
         }
         if (SceneManager.GetActiveScene().name == "match3")
         {
@@ -264,18 +264,18 @@ public class emeraldRing : MonoBehaviour
     private void switchItems(GameObject item2)
     {
         main.sw = true;
-        Vector3 tmp = new Vector3(transform.position.x, transform.position.y, transform.position.z);
-        bool tmp2 = descript.activeSelf;
-        int tmp3 = gameObject.layer;
-        SpriteMaskInteraction tmp4 = rnd.maskInteraction;
+        Vector3 item1Pos = new Vector3(transform.position.x, transform.position.y, transform.position.z);
+        bool item1Desc = descript.activeSelf;
+        int item1layer = gameObject.layer;
+        SpriteMaskInteraction item1mask = rnd.maskInteraction;
         transform.position = item2.transform.position;
         descript.SetActive(item2.transform.GetChild(0).gameObject.activeSelf);
         gameObject.layer = item2.layer;
         rnd.maskInteraction = item2.GetComponent<SpriteRenderer>().maskInteraction;
-        item2.transform.position = tmp;
-        item2.transform.GetChild(0).gameObject.SetActive(tmp2);
-        item2.layer = tmp3;
-        item2.GetComponent<SpriteRenderer>().maskInteraction = tmp4;
+        item2.transform.position = item1Pos;
+        item2.transform.GetChild(0).gameObject.SetActive(item1Desc);
+        item2.layer = item1layer;
+        item2.GetComponent<SpriteRenderer>().maskInteraction = item1mask;
         // The other object may be any item type, so it is reached by message.
         checkForEquip(); item2.SendMessage("checkForEquip");
     }

@@ -293,10 +293,10 @@ public class healthElexire : MonoBehaviour
 	void switchItems(GameObject item2)
 	{
 		main.sw = true;
-		Vector3 newPos1 = new Vector3(transform.position.x, transform.position.y, transform.position.z);
-		bool ds1 = descript.activeSelf;
-		int layer1 = gameObject.layer;
-		SpriteMaskInteraction maskInter1 = rnd.maskInteraction;
+		Vector3 item1Pos = new Vector3(transform.position.x, transform.position.y, transform.position.z);
+		bool item1Desc = descript.activeSelf;
+		int item1layer = gameObject.layer;
+		SpriteMaskInteraction item1mask = rnd.maskInteraction;
 
 		transform.position = item2.transform.position;
 		// The description visibility, layer and mask are exchanged along with position, so each
@@ -305,10 +305,10 @@ public class healthElexire : MonoBehaviour
 		gameObject.layer = item2.layer;
 		rnd.maskInteraction = item2.GetComponent<SpriteRenderer>().maskInteraction;
 
-		item2.transform.position = newPos1;
-		item2.transform.GetChild(0).gameObject.SetActive(ds1);
-		item2.layer = layer1;
-		item2.GetComponent<SpriteRenderer>().maskInteraction = maskInter1;
+		item2.transform.position = item1Pos;
+		item2.transform.GetChild(0).gameObject.SetActive(item1Desc);
+		item2.layer = item1layer;
+		item2.GetComponent<SpriteRenderer>().maskInteraction = item1mask;
 		checkForEquip();
 		// SendMessage reaches whichever item script sits on item2, since each type declares its
 		// own checkForEquip.

@@ -271,20 +271,20 @@ public class ironMail : MonoBehaviour {
 	void switchItems(GameObject item2)
 	{
 		main.sw = true;
-        Vector3 newPos1 = new Vector3(transform.position.x, transform.position.y, transform.position.z);
-        bool ds1  = descript.activeSelf;
-        int layer1 = gameObject.layer;
-        SpriteMaskInteraction maskInter1 = rnd.maskInteraction;
+        Vector3 item1Pos = new Vector3(transform.position.x, transform.position.y, transform.position.z);
+        bool item1Desc  = descript.activeSelf;
+        int item1layer = gameObject.layer;
+        SpriteMaskInteraction item1mask = rnd.maskInteraction;
 
         transform.position = item2.transform.position;
         descript.SetActive(item2.transform.GetChild(0).gameObject.activeSelf);
         gameObject.layer = item2.layer;
         rnd.maskInteraction = item2.GetComponent<SpriteRenderer>().maskInteraction;
 
-        item2.transform.position = newPos1;
-		item2.transform.GetChild(0).gameObject.SetActive(ds1);
-		item2.layer = layer1;
-		item2.GetComponent<SpriteRenderer>().maskInteraction = maskInter1;
+        item2.transform.position = item1Pos;
+		item2.transform.GetChild(0).gameObject.SetActive(item1Desc);
+		item2.layer = item1layer;
+		item2.GetComponent<SpriteRenderer>().maskInteraction = item1mask;
 		checkForEquip();
 		item2.SendMessage("checkForEquip");
 	}

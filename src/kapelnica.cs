@@ -29,9 +29,9 @@ public class kapelnica : MonoBehaviour
         {
             // Child 1 is the price label. The description is child 0, which the inventory branch
             // uses.
-            GameObject d = transform.GetChild(1).gameObject;
-            d.GetComponent<crystals>().col = cost;
-            d.SetActive(true);
+            GameObject crys = transform.GetChild(1).gameObject;
+            crys.GetComponent<crystals>().col = cost;
+            crys.SetActive(true);
         }
         if(SceneManager.GetActiveScene().name == "match3")
         {
@@ -331,20 +331,20 @@ public class kapelnica : MonoBehaviour
     {
         main.sw = true;
         // This item's state is cached before it is overwritten, so the other item can receive it.
-        Vector3 pos = new Vector3(transform.position.x, transform.position.y, transform.position.z);
-        bool act = descript.activeSelf;
-        int lay = gameObject.layer;
-        SpriteMaskInteraction mask = rnd.maskInteraction;
+        Vector3 item1Pos = new Vector3(transform.position.x, transform.position.y, transform.position.z);
+        bool item1Desc = descript.activeSelf;
+        int item1layer = gameObject.layer;
+        SpriteMaskInteraction item1mask = rnd.maskInteraction;
 
         transform.position = item2.transform.position;
         descript.SetActive(item2.transform.GetChild(0).gameObject.activeSelf);
         gameObject.layer = item2.layer;
         rnd.maskInteraction = item2.GetComponent<SpriteRenderer>().maskInteraction;
 
-        item2.transform.position = pos;
-        item2.transform.GetChild(0).gameObject.SetActive(act);
-        item2.layer = lay;
-        item2.GetComponent<SpriteRenderer>().maskInteraction = mask;
+        item2.transform.position = item1Pos;
+        item2.transform.GetChild(0).gameObject.SetActive(item1Desc);
+        item2.layer = item1layer;
+        item2.GetComponent<SpriteRenderer>().maskInteraction = item1mask;
 
 
 

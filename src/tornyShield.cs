@@ -263,18 +263,18 @@ public class tornyShield : MonoBehaviour
     void switchItems(GameObject item2)
     {
         main.sw = true;
-        Vector3 tempPosition = new Vector3(transform.position.x, transform.position.y, transform.position.z);
-        bool item1Des = descript.activeSelf;
-        int item1Lay = gameObject.layer;
-        SpriteMaskInteraction item1Mask = rnd.maskInteraction;
+        Vector3 item1Pos = new Vector3(transform.position.x, transform.position.y, transform.position.z);
+        bool item1Desc = descript.activeSelf;
+        int item1layer = gameObject.layer;
+        SpriteMaskInteraction item1mask = rnd.maskInteraction;
         transform.position = item2.transform.position;
         descript.SetActive(item2.transform.GetChild(0).gameObject.activeSelf);
         gameObject.layer = item2.layer;
         rnd.maskInteraction = item2.GetComponent<SpriteRenderer>().maskInteraction;
-        item2.transform.position = tempPosition;
-        item2.transform.GetChild(0).gameObject.SetActive(item1Des);
-        item2.layer = item1Lay;
-        item2.GetComponent<SpriteRenderer>().maskInteraction = item1Mask;
+        item2.transform.position = item1Pos;
+        item2.transform.GetChild(0).gameObject.SetActive(item1Desc);
+        item2.layer = item1layer;
+        item2.GetComponent<SpriteRenderer>().maskInteraction = item1mask;
         checkForEquip();
         // Both items re-check their slots after the swap so an equipped/unequipped exchange
         // updates the totals.

@@ -31,10 +31,10 @@ public class unknownItem : MonoBehaviour
 	    {
 		    // Child 1 is the price label here while child 0 is the description used in the
 		    // inventory; the two indices must match the prefab order.
-		    GameObject descriptGm = this.transform.GetChild(1).gameObject;
+		    GameObject crys = this.transform.GetChild(1).gameObject;
 
-		    descriptGm.GetComponent<crystals>().col = cost;
-		    descriptGm.SetActive(true);
+		    crys.GetComponent<crystals>().col = cost;
+		    crys.SetActive(true);
 	    }
 
         if (SceneManager.GetActiveScene().name == "match3")

@@ -32,10 +32,10 @@ public class warmJacket : MonoBehaviour
 	    // Child 1 is the price label; child 0 is the inventory description.
 	    if (SceneManager.GetActiveScene().name == "shop")
 	    {
-		    GameObject descriptGm = this.transform.GetChild(1).gameObject;
+		    GameObject crys = this.transform.GetChild(1).gameObject;
 
-		    descriptGm.GetComponent<crystals>().col = cost;
-		    descriptGm.SetActive(true);
+		    crys.GetComponent<crystals>().col = cost;
+		    crys.SetActive(true);
 	    }
 
         if (SceneManager.GetActiveScene().name == "match3")

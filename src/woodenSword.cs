@@ -27,10 +27,10 @@ public class woodenSword : MonoBehaviour
 	    if (SceneManager.GetActiveScene().name == "shop")
 	    {
 		    // Child 1 is the price label in the shop; child 0 is the inventory description.
-		    GameObject descriptGm = this.transform.GetChild(1).gameObject;
+		    GameObject crys = this.transform.GetChild(1).gameObject;
 
-		    descriptGm.GetComponent<crystals>().col = cost;
-		    descriptGm.SetActive(true);
+		    crys.GetComponent<crystals>().col = cost;
+		    crys.SetActive(true);
 	    }
 
         if (SceneManager.GetActiveScene().name == "match3")
