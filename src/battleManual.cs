@@ -74,11 +74,11 @@ public class battleManual : MonoBehaviour
 
     public void checkForEquip()
     {
-        GameObject x = whatsHere(transform.position);
+        GameObject obj = whatsHere(transform.position);
 
-        if (x != null)
+        if (obj != null)
         {
-            if (x.name.Contains("Slot"))
+            if (obj.name.Contains("Slot"))
             {
                 equiped = true;
             }
@@ -137,11 +137,11 @@ public class battleManual : MonoBehaviour
                 newpos += new Vector2(0, invCam.transform.position.y);
             }
 
-            GameObject x = whatsHere(newpos);
+            GameObject obj = whatsHere(newpos);
 
-            if (x != null)
+            if (obj != null)
             {
-                if (x.name.Contains("Field"))
+                if (obj.name.Contains("Field"))
                 {
                     if (equiped)
                     {
@@ -154,7 +154,7 @@ public class battleManual : MonoBehaviour
                     }
                 }
                 else
-                if (x.name.Contains("Slot"))
+                if (obj.name.Contains("Slot"))
                 {
                     if (equiped)
                     {
@@ -163,13 +163,13 @@ public class battleManual : MonoBehaviour
                     else
                     {
                         returnInInventory();
-                        equip(x);
+                        equip(obj);
                     }
                 }
                 else
-                if (x.name.Contains("trash"))
+                if (obj.name.Contains("trash"))
                 {
-                    throwAway(x);
+                    throwAway(obj);
                 }
                 else
                 {
@@ -181,7 +181,7 @@ public class battleManual : MonoBehaviour
                     {
                         returnInInventory();
                     }
-                    switchItems(x);
+                    switchItems(obj);
 
                 }
 

@@ -70,9 +70,9 @@ public class healthElexire : MonoBehaviour
 				{
 					// Child 9 of the knight is treated as this item's visual on the hero; the
 					// index must match the knight hierarchy.
-					GameObject Elx = knight.transform.GetChild(9).gameObject;
-					Elx.GetComponent<SpriteRenderer>().color = new Color(0, 1f, 1f, 1f);
-					Elx.SetActive(true);
+					GameObject shield = knight.transform.GetChild(9).gameObject;
+					shield.GetComponent<SpriteRenderer>().color = new Color(0, 1f, 1f, 1f);
+					shield.SetActive(true);
 					main.hp += 500;
 					eqOnce = true;
 				}
@@ -81,9 +81,9 @@ public class healthElexire : MonoBehaviour
 			{
 				if (eqOnce)
 				{
-					GameObject Elx = knight.transform.GetChild(9).gameObject;
-					Elx.GetComponent<SpriteRenderer>().color = Color.white;
-					Elx.SetActive(false);
+					GameObject shield = knight.transform.GetChild(9).gameObject;
+					shield.GetComponent<SpriteRenderer>().color = Color.white;
+					shield.SetActive(false);
 					main.hp -= 500;
 					eqOnce = false;
 				}

@@ -84,7 +84,7 @@ public class kapelnica : MonoBehaviour
     {
         // Whatever lies directly under the item's own position decides the state. A name
         // containing "Slot" means equipped, and anything else or nothing means not equipped.
-        GameObject obj = whatsHere((Vector2)transform.position);
+        GameObject obj = whatsHere(transform.position);
         if (obj != null)
         {
             if (obj.name.Contains("Slot"))
@@ -369,9 +369,9 @@ public class kapelnica : MonoBehaviour
         {
             // Heals 10% of max HP, rounded up. For example, a max HP of 95 gives 9.5, which
             // becomes 10.
-            int x = Mathf.CeilToInt(knight.maxHp * 0.1f);
-            knight.hp += x;
-            knight.drawpts("heart", x, false);
+            int heal = Mathf.CeilToInt(knight.maxHp * 0.1f);
+            knight.hp += heal;
+            knight.drawpts("heart", heal, false);
         }
     }
 

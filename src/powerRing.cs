@@ -92,7 +92,7 @@ public class powerRing : MonoBehaviour
     {
         // Whatever lies directly under the item's own position decides the state. A name
         // containing "Slot" means equipped, and anything else or nothing means not equipped.
-        GameObject obj = whatsHere((Vector2)transform.position);
+        GameObject obj = whatsHere(transform.position);
         if (obj != null)
         {
             if (obj.name.Contains("Slot"))
