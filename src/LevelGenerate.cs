@@ -17,7 +17,7 @@ public class LevelGenerate : MonoBehaviour {
 	public RuntimeAnimatorController fadein,fadeout;
 	knightController knightCtrl;
 	public AudioClip[] levelMusic;
-	gameData tmp;
+	gameData data;
 	int stage;
 	timerScript tmrScrpt;
 	AudioSource deskAusor,auSor;
@@ -28,31 +28,31 @@ public class LevelGenerate : MonoBehaviour {
 	void Start() {
 		fadeoutpls();
 		LoadGameData();
-		if (tmp.userExp > tmp.userLvl * tmp.userLvl * 10) {
-			tmp.userExp = 0;
+		if (data.userExp > data.userLvl * data.userLvl * 10) {
+			data.userExp = 0;
 		}
-		stage = tmp.stage - 1;
-		userCrystals = tmp.userCrystals;
-		if (tmp.wearedItems != null) {
-			if (tmp.wearedItems[0] != 0) {
-				Instantiate(allItems[tmp.wearedItems[0] - 1], new Vector3(0, 50, 0), Quaternion.identity);
+		stage = data.stage - 1;
+		userCrystals = data.userCrystals;
+		if (data.wearedItems != null) {
+			if (data.wearedItems[0] != 0) {
+				Instantiate(allItems[data.wearedItems[0] - 1], new Vector3(0, 50, 0), Quaternion.identity);
 			}
-			if (tmp.userLvl > 29) {
-				if (tmp.wearedItems[1] != 0) {
-					Instantiate(allItems[tmp.wearedItems[1] - 1], new Vector3(0, 49, 0), Quaternion.identity);
+			if (data.userLvl > 29) {
+				if (data.wearedItems[1] != 0) {
+					Instantiate(allItems[data.wearedItems[1] - 1], new Vector3(0, 49, 0), Quaternion.identity);
 				}
 			}
 		}
 		backgroundImage.GetComponent<SpriteRenderer>().sprite = backGroundImage[stage];
 		tmrScrpt = timer.GetComponent<timerScript>();
 		knightCtrl = knight.GetComponent<knightController>();
-		knightCtrl.lvl = tmp.userLvl;
-		knightCtrl.expMultiplier = tmp.mobExpMultiplier[stage];
+		knightCtrl.lvl = data.userLvl;
+		knightCtrl.expMultiplier = data.mobExpMultiplier[stage];
 		deskAusor = desk.GetComponent<AudioSource>();
 		auSor = GetComponent<AudioSource>();
 		auSor.clip = levelMusic[stage];
-		auSor.volume = tmp.musicVolume;
-		deskAusor.volume = tmp.sfxVolume;
+		auSor.volume = data.musicVolume;
+		deskAusor.volume = data.sfxVolume;
 		auSor.Play();
 		clone1 = Instantiate(screen1,transform);
 		generateField(clone1,Random.Range(5,16));
@@ -60,20 +60,20 @@ public class LevelGenerate : MonoBehaviour {
 		generateField(clone2,Random.Range(5, 16));
 		rub1 = -24;
 		rub2 = rub1 - 24;
-		knightCtrl.exp = tmp.userExp;
+		knightCtrl.exp = data.userExp;
 	}
 	void Update () {
-		if(knightCtrl.lvl != tmp.userLvl) {
-			tmp.userLvl = knightCtrl.lvl;
+		if(knightCtrl.lvl != data.userLvl) {
+			data.userLvl = knightCtrl.lvl;
 		}
-		if (tmp.userExp != knightCtrl.exp) {
-			tmp.userExp = knightCtrl.exp;
+		if (data.userExp != knightCtrl.exp) {
+			data.userExp = knightCtrl.exp;
 		}
-		if (tmp.stageTime[stage] < (tmrScrpt.min * 60) + tmrScrpt.sec) {
-			tmp.stageTime[stage] = (tmrScrpt.min * 60) + tmrScrpt.sec;
+		if (data.stageTime[stage] < (tmrScrpt.min * 60) + tmrScrpt.sec) {
+			data.stageTime[stage] = (tmrScrpt.min * 60) + tmrScrpt.sec;
 		}
-		if (userCrystals != tmp.userCrystals) {
-			tmp.userCrystals = userCrystals;
+		if (userCrystals != data.userCrystals) {
+			data.userCrystals = userCrystals;
 		}
 		if(knightCtrl.lvl % 10 == 0) {
 			if (!BOSStime && !bossOnce) {
@@ -117,18 +117,18 @@ public class LevelGenerate : MonoBehaviour {
 		GameObject tmpgo = new GameObject();
 		tmpgo.transform.position = knight.transform.position;
 		tmpgo.transform.position += new Vector3(-10, 2, 0);
-		GameObject tmp1 = Instantiate(mobs[stage].gameObjArray[Random.Range(0, mobs[stage].gameObjArray.Length)]
+		GameObject boss = Instantiate(mobs[stage].gameObjArray[Random.Range(0, mobs[stage].gameObjArray.Length)]
 			, tmpgo.transform.position, Quaternion.identity);
-		tmp1.transform.localScale += new Vector3(1, 1, 0);
-		if(tmp1.GetComponent<meleeMobController>() != null) {
-			tmp1.GetComponent<meleeMobController>().hpMultiplier = Random.Range(6, 10);
-			tmp1.GetComponent<meleeMobController>().boss = true;
-			tmp1.GetComponent<meleeMobController>().expMultiplier = tmp.mobExpMultiplier[stage];
+		boss.transform.localScale += new Vector3(1, 1, 0);
+		if(boss.GetComponent<meleeMobController>() != null) {
+			boss.GetComponent<meleeMobController>().hpMultiplier = Random.Range(6, 10);
+			boss.GetComponent<meleeMobController>().boss = true;
+			boss.GetComponent<meleeMobController>().expMultiplier = data.mobExpMultiplier[stage];
 		}
 		else {
-			tmp1.GetComponent<rangeMobController>().hpMultiplier = Random.Range(4, 8);
-			tmp1.GetComponent<rangeMobController>().boss = true;
-			tmp1.GetComponent<rangeMobController>().expMultiplier = tmp.mobExpMultiplier[stage];
+			boss.GetComponent<rangeMobController>().hpMultiplier = Random.Range(4, 8);
+			boss.GetComponent<rangeMobController>().boss = true;
+			boss.GetComponent<rangeMobController>().expMultiplier = data.mobExpMultiplier[stage];
 		}
 		Destroy(tmpgo);
 	}
@@ -163,44 +163,44 @@ public class LevelGenerate : MonoBehaviour {
 		fadeLevel.SetActive(false);
 	}
 	void generateField(GameObject parent,int intens) {
-		for(int i77 = -1; i77 < 2; i77++) {
-			Instantiate(backGround[stage],new Vector3(parent.transform.position.x + i77 + (7 * i77),parent.transform.position.y + 1.5f,10),Quaternion.identity,parent.transform);
+		for(int i = -1; i < 2; i++) {
+			Instantiate(backGround[stage],new Vector3(parent.transform.position.x + i + (7 * i),parent.transform.position.y + 1.5f,10),Quaternion.identity,parent.transform);
 		}
-		for(int i77 = -7; i77 < 8; i77++) {
-			Instantiate(ground[stage],new Vector2(parent.transform.position.x + i77 + (0.6f * i77), parent.transform.position.y - 0.01f),Quaternion.identity,parent.transform);
+		for(int i = -7; i < 8; i++) {
+			Instantiate(ground[stage],new Vector2(parent.transform.position.x + i + (0.6f * i), parent.transform.position.y - 0.01f),Quaternion.identity,parent.transform);
 		}
-		for(int i77 = 0; i77 < obj[stage].gameObjArray.Length; i77++) {
-			for (int i78 = Random.Range(1,intens), i79 = 0; i79 < i78; i79++) {
+		for(int i = 0; i < obj[stage].gameObjArray.Length; i++) {
+			for (int count = Random.Range(1,intens), j = 0; j < count; j++) {
 				float scaleCoef = Random.Range(-0.02f, 0.03f);
-				GameObject tmpgo = Instantiate(obj[stage].gameObjArray[i77],new Vector2(parent.transform.position.x + ( i79 * (24f / i78) - 12 + Random.Range(0f, 24f / i78)) , parent.transform.position.y + 0.5f),obj[stage].gameObjArray[i77].transform.rotation,parent.transform);
+				GameObject tmpgo = Instantiate(obj[stage].gameObjArray[i],new Vector2(parent.transform.position.x + ( j * (24f / count) - 12 + Random.Range(0f, 24f / count)) , parent.transform.position.y + 0.5f),obj[stage].gameObjArray[i].transform.rotation,parent.transform);
 				tmpgo.transform.localScale += new Vector3(scaleCoef,scaleCoef,0);
 			}
 		}
 		if (!BOSStime) {
 			if (parent.transform.position.x < -5) {
-				int stageCoef = (knightCtrl.lvl - tmp.maxMobCountStartLvl[stage]) + 1;
-				int stageMax = (tmp.maxMobCountEndLvl[stage] - tmp.maxMobCountStartLvl[stage]) + 1;
+				int stageCoef = (knightCtrl.lvl - data.maxMobCountStartLvl[stage]) + 1;
+				int stageMax = (data.maxMobCountEndLvl[stage] - data.maxMobCountStartLvl[stage]) + 1;
 				float calcCoef = 100.0f;
 				if(stageCoef < stageMax) {
 					calcCoef = stageCoef * 100.0f / stageMax;
 				}
-				int test = Mathf.CeilToInt(tmp.maxMobCount[stage] * calcCoef / 100.0f);
-				for (int i78 = 0; i78 < test;i78++) {
+				int mobCount = Mathf.CeilToInt(data.maxMobCount[stage] * calcCoef / 100.0f);
+				for (int i = 0; i < mobCount;i++) {
 					int mobListCoef = 0;
-					for (int i79 = 0; i79 < mobs[stage].gameObjArray.Length; i79++) {
-						int mobTmp = Mathf.RoundToInt((100 - ((100.0f / mobs[stage].gameObjArray.Length) * i79)) / 2);
+					for (int j = 0; j < mobs[stage].gameObjArray.Length; j++) {
+						int mobTmp = Mathf.RoundToInt((100 - ((100.0f / mobs[stage].gameObjArray.Length) * j)) / 2);
 						if(Random.Range(0,101) <= mobTmp) {
-							mobListCoef = i79;
+							mobListCoef = j;
 						}
 					}
 					GameObject tmpgo = Instantiate(mobs[stage].gameObjArray[mobListCoef],new Vector3(parent.transform.position.x + Random.Range(-3,3),parent.transform.position.y + 3 ,parent.transform.position.z), Quaternion.identity);
 					if (tmpgo.GetComponent<meleeMobController>() != null) {
 						tmpgo.GetComponent<meleeMobController>().hpMultiplier = Random.Range(6, 10);
-						tmpgo.GetComponent<meleeMobController>().expMultiplier = tmp.mobExpMultiplier[stage];
+						tmpgo.GetComponent<meleeMobController>().expMultiplier = data.mobExpMultiplier[stage];
 					}
 					else {
 						tmpgo.GetComponent<rangeMobController>().hpMultiplier = Random.Range(4, 8);
-						tmpgo.GetComponent<rangeMobController>().expMultiplier = tmp.mobExpMultiplier[stage];
+						tmpgo.GetComponent<rangeMobController>().expMultiplier = data.mobExpMultiplier[stage];
 					}
 				}
 			}
@@ -210,7 +210,7 @@ public class LevelGenerate : MonoBehaviour {
 		if (File.Exists(Application.persistentDataPath + "/data.ini")) {
 			BinaryFormatter bf = new BinaryFormatter();
 			using FileStream file = File.Open(Application.persistentDataPath + "/data.ini",FileMode.Open);
-			tmp = (gameData)bf.Deserialize(file);
+			data = (gameData)bf.Deserialize(file);
 			file.Close();
 			return true;
 		}
@@ -219,15 +219,15 @@ public class LevelGenerate : MonoBehaviour {
 	public void SaveGameData() {
 		BinaryFormatter bf = new BinaryFormatter();
 		FileStream file = File.Open(Application.persistentDataPath + "/data.ini",FileMode.Create);
-		bf.Serialize(file,tmp);
+		bf.Serialize(file,data);
 		file.Close();
 	}
 	void OnDestroy() {
 		SaveGameData();
 	}
 	void OnApplicationPause(bool pause) {
-		gameData tmpGD = new gameData();
-		if((object)tmp != (object)tmpGD) {
+		gameData newData = new gameData();
+		if(data != newData) {
 			SaveGameData();
 		}
 	}

@@ -21,7 +21,7 @@ public class backgroundScript : MonoBehaviour
     private AudioSource musicSource;
     private AudioSource sfxSource;
     private crystals crystals;
-    private gameData tmp = new gameData();
+    private gameData data = new gameData();
 
     #endregion
 
@@ -37,32 +37,32 @@ public class backgroundScript : MonoBehaviour
         StartCoroutine("runBubles");
 
         if (!LoadGameData()) datafileCreator();
-        if (tmp.maxMobCountEndLvl[0] != 29) tmp.maxMobCountEndLvl[0] = 29;
+        if (data.maxMobCountEndLvl[0] != 29) data.maxMobCountEndLvl[0] = 29;
 
-        if (tmp.stageTime.Count < 4)
+        if (data.stageTime.Count < 4)
         {
-            tmp.stageTime.Add(0);
+            data.stageTime.Add(0);
 
             int[] a = { 6, 5, 5, 6 };
-            tmp.maxMobCount = a;
+            data.maxMobCount = a;
 
             int[] b = { 1, 30, 50, 65 };
-            tmp.maxMobCountStartLvl = b;
+            data.maxMobCountStartLvl = b;
 
             int[] c = { 29, 50, 65, 80 };
-            tmp.maxMobCountEndLvl = c;
+            data.maxMobCountEndLvl = c;
 
             int[] d = { 1, 2, 3, 4 };
-            tmp.mobExpMultiplier = d;
+            data.mobExpMultiplier = d;
             SaveGameData();
         }
 
-        crystals.col = tmp.userCrystals;
+        crystals.col = data.userCrystals;
         music.SetActive(true);
-        if (tmp.musicVolume > 0)
+        if (data.musicVolume > 0)
         {
             music.GetComponent<SpriteRenderer>().color = Color.white;
-            musicSource.volume = tmp.musicVolume;
+            musicSource.volume = data.musicVolume;
             music.GetComponent<musicButton>().mute = false;
         }
         else
@@ -74,10 +74,10 @@ public class backgroundScript : MonoBehaviour
             music.GetComponent<musicButton>().mute = true;
         }
         sfx.SetActive(true);
-        if (tmp.sfxVolume > 0)
+        if (data.sfxVolume > 0)
         {
             sfx.GetComponent<SpriteRenderer>().color = Color.white;
-            sfxSource.volume = tmp.sfxVolume;
+            sfxSource.volume = data.sfxVolume;
             sfx.GetComponent<sfxButton>().mute = false;
         }
         else
@@ -88,14 +88,14 @@ public class backgroundScript : MonoBehaviour
             sfxSource.volume = 0;
             sfx.GetComponent<sfxButton>().mute = true;
         }
-        if (tmp.lastLoginDate != DateTime.Now.Date) calendarShow();
+        if (data.lastLoginDate != DateTime.Now.Date) calendarShow();
     }
 
     private void Update()
     {
-        if (tmp.userCrystals != crystals.col) tmp.userCrystals = crystals.col;
-        if(tmp.musicVolume != musicSource.volume) tmp.musicVolume = musicSource.volume;
-        if(tmp.sfxVolume != sfxSource.volume) tmp.sfxVolume = sfxSource.volume;
+        if (data.userCrystals != crystals.col) data.userCrystals = crystals.col;
+        if(data.musicVolume != musicSource.volume) data.musicVolume = musicSource.volume;
+        if(data.sfxVolume != sfxSource.volume) data.sfxVolume = sfxSource.volume;
         if (Input.GetKeyDown(KeyCode.Escape))
         {
             if (!calendar.activeSelf) Application.Quit();
@@ -107,36 +107,36 @@ public class backgroundScript : MonoBehaviour
     {
         List<int> emptyList = new List<int>();
 
-        tmp.inventoryItems = emptyList;
-        tmp.lastLoginDate = DateTime.Now.Date;
-        tmp.todayWatchedADs = 0;
-        tmp.musicVolume = 0.8f;
-        tmp.sfxVolume = 1f;
-        tmp.stage = 0;
+        data.inventoryItems = emptyList;
+        data.lastLoginDate = DateTime.Now.Date;
+        data.todayWatchedADs = 0;
+        data.musicVolume = 0.8f;
+        data.sfxVolume = 1f;
+        data.stage = 0;
         List<float> stageTimes = new List<float>();
         float[] stageTimesArr = new float[4];
         stageTimes.AddRange(stageTimesArr);
-        tmp.stageTime = stageTimes;
-        tmp.userCrystals = 0;
-        tmp.userLvl = 1;
-        tmp.userExp = 0;
+        data.stageTime = stageTimes;
+        data.userCrystals = 0;
+        data.userLvl = 1;
+        data.userExp = 0;
         int[] wearedItemsArr = new int[2];
-        tmp.wearedItems = wearedItemsArr;
+        data.wearedItems = wearedItemsArr;
         int[] maxMobCount = { 6, 5, 5, 6 };
-        tmp.maxMobCount = maxMobCount;
+        data.maxMobCount = maxMobCount;
         int[] maxMobCountStartLvl = { 1, 30, 50, 65 };
-        tmp.maxMobCountStartLvl = maxMobCountStartLvl;
+        data.maxMobCountStartLvl = maxMobCountStartLvl;
         int[] maxMobCountEndLvl = { 29, 50, 65, 80 };
-        tmp.maxMobCountEndLvl = maxMobCountEndLvl;
+        data.maxMobCountEndLvl = maxMobCountEndLvl;
         int[] mobExpMultiplier = { 1, 2, 3, 4 };
-        tmp.mobExpMultiplier = mobExpMultiplier;
+        data.mobExpMultiplier = mobExpMultiplier;
 
         SaveGameData();
     }
     private void calendarShow()
     {
-        tmp.lastLoginDate = DateTime.Now.Date;
-        tmp.todayWatchedADs = 0;
+        data.lastLoginDate = DateTime.Now.Date;
+        data.todayWatchedADs = 0;
         calendar.SetActive(true);
     }
     private void hidefade()
@@ -158,7 +158,7 @@ public class backgroundScript : MonoBehaviour
         {
             BinaryFormatter bf = new BinaryFormatter();
             using FileStream file = File.Open(Application.persistentDataPath + "/data.ini", FileMode.Open);
-            tmp = (gameData)bf.Deserialize(file);
+            data = (gameData)bf.Deserialize(file);
             file.Close();
             return true;
         }
@@ -168,7 +168,7 @@ public class backgroundScript : MonoBehaviour
     {
         BinaryFormatter bf = new BinaryFormatter();
         FileStream file = File.Open(Application.persistentDataPath + "/data.ini", FileMode.Create);
-        bf.Serialize(file, tmp);
+        bf.Serialize(file, data);
         file.Close();
     }
 

@@ -20,7 +20,7 @@ public class main : MonoBehaviour
     public RuntimeAnimatorController fadeout;
     public float lastStageButtonX;
     private inventoryButton inv;
-    private gameData tmp = new gameData();
+    private gameData data = new gameData();
 
     #endregion
 
@@ -34,37 +34,37 @@ public class main : MonoBehaviour
         {
             inv = invIcon.GetComponent<inventoryButton>();
 
-            GetComponent<AudioSource>().volume = tmp.sfxVolume;
-            invIcon.GetComponent<AudioSource>().volume = tmp.sfxVolume;
+            GetComponent<AudioSource>().volume = data.sfxVolume;
+            invIcon.GetComponent<AudioSource>().volume = data.sfxVolume;
 
-            music.GetComponent<AudioSource>().volume = tmp.musicVolume;
+            music.GetComponent<AudioSource>().volume = data.musicVolume;
 
-            if (tmp.stageTime != null)
+            if (data.stageTime != null)
             {
-                for (int num = 0; num < tmp.stageTime.Count; num++)
+                for (int num = 0; num < data.stageTime.Count; num++)
                 {
                     int adder = num + 1;
                     stages.Add(Instantiate(stageButton, new Vector3(num * 4, 0, 0), Quaternion.identity));
                     stages[num].transform.GetChild(0).GetComponent<stageIconScript>().stageIndex = adder;
-                    stages[num].transform.GetChild(0).GetComponent<stageIconScript>().stageTime = tmp.stageTime[num];
+                    stages[num].transform.GetChild(0).GetComponent<stageIconScript>().stageTime = data.stageTime[num];
                     switch (adder)
                     {
                         case 1:
-                            if (tmp.userLvl < 1)
+                            if (data.userLvl < 1)
                                 stages[num].transform.GetChild(0).GetComponent<stageIconScript>().locked = true;
                             break;
                         case 2:
-                            if (tmp.userLvl < 30)
+                            if (data.userLvl < 30)
                                 stages[num].transform.GetChild(0).GetComponent<stageIconScript>().locked = true;
                             break;
                         case 3:
-                            if (tmp.userLvl < 50)
+                            if (data.userLvl < 50)
                             {
                                 stages[num].transform.GetChild(0).GetComponent<stageIconScript>().locked = true;
                             }
                             break;
                         case 4:
-                            if (tmp.userLvl < 65)
+                            if (data.userLvl < 65)
                                 stages[num].transform.GetChild(0).GetComponent<stageIconScript>().locked = true;
                             break;
                     }
@@ -83,7 +83,7 @@ public class main : MonoBehaviour
         if (Input.GetKeyDown(KeyCode.Escape)) backbutton();
         if (inv != null && inv.inv && !fade.activeSelf)
         {
-            inv.gameObject.GetComponent<AudioSource>().volume = tmp.sfxVolume;
+            inv.gameObject.GetComponent<AudioSource>().volume = data.sfxVolume;
             inv.gameObject.GetComponent<AudioSource>().Play();
             fadeinpls();
             Invoke("loadInventory", 0.6f);
@@ -127,7 +127,7 @@ public class main : MonoBehaviour
         {
             BinaryFormatter bf = new BinaryFormatter();
             using FileStream file = File.Open(Application.persistentDataPath + "/data.ini", FileMode.Open);
-            tmp = (gameData)bf.Deserialize(file);
+            data = (gameData)bf.Deserialize(file);
             file.Close();
             return true;
         }
@@ -135,11 +135,11 @@ public class main : MonoBehaviour
     }
     public void SaveGameData(int selectedStage =1)
     {
-        tmp.stage = selectedStage;
-        if (tmp.lastLoginDate != DateTime.Now.Date) tmp.lastLoginDate = DateTime.Now.Date;
+        data.stage = selectedStage;
+        if (data.lastLoginDate != DateTime.Now.Date) data.lastLoginDate = DateTime.Now.Date;
         BinaryFormatter bf = new BinaryFormatter();
         FileStream file = File.Open(Application.persistentDataPath + "/data.ini", FileMode.Create);
-        bf.Serialize(file, tmp);
+        bf.Serialize(file, data);
         file.Close();
     }
 }

@@ -49,7 +49,7 @@ public class mainInventoryScript : MonoBehaviour
 
     propertiesScript prp;
     AudioSource auso;
-    gameData tmp = new gameData();
+    gameData data = new gameData();
     // Start is called before the first frame update
     void Start()
     {
@@ -66,14 +66,14 @@ public class mainInventoryScript : MonoBehaviour
         {
 
 
-            eqAuso.volume = tmp.musicVolume;
-            auso.volume = tmp.sfxVolume;
+            eqAuso.volume = data.musicVolume;
+            auso.volume = data.sfxVolume;
 
-            power = tmp.userLvl;
-            hp = tmp.userLvl * 10;
-            shield = tmp.userLvl * 5;
-            wearedItems = tmp.wearedItems;
-            inventoryItems = tmp.inventoryItems;
+            power = data.userLvl;
+            hp = data.userLvl * 10;
+            shield = data.userLvl * 5;
+            wearedItems = data.wearedItems;
+            inventoryItems = data.inventoryItems;
 
             prp.pwr = power;
             prp.h = hp;
@@ -81,7 +81,7 @@ public class mainInventoryScript : MonoBehaviour
 
             props.SetActive(true);
 
-            if (tmp.userLvl < 30)
+            if (data.userLvl < 30)
             {
                 weared2.transform.GetChild(1).gameObject.SetActive(true);
                 weared2.GetComponent<BoxCollider2D>().enabled = false;
@@ -110,7 +110,7 @@ public class mainInventoryScript : MonoBehaviour
                     dib1.layer = LayerMask.NameToLayer("level");
 
                 }
-                if (wearedItems[1] != 0 && tmp.userLvl > 29)
+                if (wearedItems[1] != 0 && data.userLvl > 29)
                 {
                     Vector3 wearedItemPos2 = new Vector3(weared2.transform.position.x, weared2.transform.position.y, 0);
 
@@ -306,8 +306,8 @@ public class mainInventoryScript : MonoBehaviour
             auso.clip = close;
             auso.Play();
             fadeinpls();
-            tmp.wearedItems = wearedItems;
-            tmp.inventoryItems = inventoryItems;
+            data.wearedItems = wearedItems;
+            data.inventoryItems = inventoryItems;
             SaveGameData();
             Invoke("goback", .6f);
         }
@@ -343,7 +343,7 @@ public class mainInventoryScript : MonoBehaviour
             BinaryFormatter bf = new BinaryFormatter();
             using FileStream file = File.Open(Application.persistentDataPath + "/data.ini", FileMode.Open);
 
-            tmp = (gameData)bf.Deserialize(file);
+            data = (gameData)bf.Deserialize(file);
             file.Close();
             return true;
 
@@ -357,7 +357,7 @@ public class mainInventoryScript : MonoBehaviour
         BinaryFormatter bf = new BinaryFormatter();
         FileStream file = File.Open(Application.persistentDataPath + "/data.ini", FileMode.Create);
 
-        bf.Serialize(file, tmp);
+        bf.Serialize(file, data);
         file.Close();
 
     }

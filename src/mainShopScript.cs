@@ -21,7 +21,7 @@ public class mainShopScript : MonoBehaviour
     crystals crys;
     GameObject[] item, buyTmp;
     ADwatchControls adwc;
-    gameData tmp = new gameData();
+    gameData data = new gameData();
 
     // Start is called before the first frame update
     void Start()
@@ -36,11 +36,11 @@ public class mainShopScript : MonoBehaviour
         else
         {
             adwc = adwatches.GetComponent<ADwatchControls>();
-            adwc.ADwatches = 3 - tmp.todayWatchedADs;
-            userCrystals = tmp.userCrystals;
-            crys.col = tmp.userCrystals;
-            auso.volume = tmp.sfxVolume;
-            mus.volume = tmp.musicVolume;
+            adwc.ADwatches = 3 - data.todayWatchedADs;
+            userCrystals = data.userCrystals;
+            crys.col = data.userCrystals;
+            auso.volume = data.sfxVolume;
+            mus.volume = data.musicVolume;
             item = new GameObject[allItems.Count];
             buyTmp = new GameObject[allItems.Count];
             for (int i = 0; i < allItems.Count; i++)
@@ -58,13 +58,13 @@ public class mainShopScript : MonoBehaviour
     // Update is called once per frame
     void Update()
     {
-        if (userCrystals != tmp.userCrystals)
+        if (userCrystals != data.userCrystals)
         {
-            userCrystals = tmp.userCrystals;
+            userCrystals = data.userCrystals;
         }
-        if (crys.col != tmp.userCrystals)
+        if (crys.col != data.userCrystals)
         {
-            crys.col = tmp.userCrystals;
+            crys.col = data.userCrystals;
         }
         if (Input.GetKeyDown(KeyCode.Escape))
         {
@@ -73,14 +73,14 @@ public class mainShopScript : MonoBehaviour
         if (broughtItemIndex > 0)
         {
             int price = buyTmp[broughtItemIndex - 1].GetComponent<buyButton>().itemPrice;
-            if (tmp.userCrystals >= price)
+            if (data.userCrystals >= price)
             {
-                tmp.userCrystals -= price;
-                crys.col = tmp.userCrystals;
+                data.userCrystals -= price;
+                crys.col = data.userCrystals;
                 auso.Stop();
                 auso.clip = buy;
                 auso.Play();
-                tmp.inventoryItems.Add(broughtItemIndex);
+                data.inventoryItems.Add(broughtItemIndex);
                 GameObject newItem = Instantiate(allItems[broughtItemIndex - 1], new Vector2(-1.6f, buyTmp[broughtItemIndex - 1].transform.position.y), Quaternion.identity);
                 for (int i = 0; i < newItem.transform.childCount; i++)
                 {
@@ -119,7 +119,7 @@ public class mainShopScript : MonoBehaviour
 
     public void watchADforCrystals()
     {
-        if(tmp.todayWatchedADs < 3)
+        if(data.todayWatchedADs < 3)
         {
             ShowRewardedAd();
         }
@@ -142,9 +142,9 @@ public class mainShopScript : MonoBehaviour
     {
         if (result == ShowResult.Finished)
         {
-            tmp.todayWatchedADs++;
-            adwc.ADwatches = 3 - tmp.todayWatchedADs;
-            tmp.userCrystals++;
+            data.todayWatchedADs++;
+            adwc.ADwatches = 3 - data.todayWatchedADs;
+            data.userCrystals++;
             auso.Stop();
             auso.clip = crystalSound;
             auso.Play();
@@ -214,19 +214,19 @@ public class mainShopScript : MonoBehaviour
                 auso.Stop();
                 auso.clip = crystalSound;
                 auso.Play();
-                tmp.userCrystals += 5;
+                data.userCrystals += 5;
                 break;
             case "silent_hero.12_crystals":
                 auso.Stop();
                 auso.clip = crystalSound;
                 auso.Play();
-                tmp.userCrystals += 12;
+                data.userCrystals += 12;
                 break;
             case "silent_hero.35_crystals":
                 auso.Stop();
                 auso.clip = crystalSound;
                 auso.Play();
-                tmp.userCrystals += 35;
+                data.userCrystals += 35;
                 break;
         }
     }
@@ -237,7 +237,7 @@ public class mainShopScript : MonoBehaviour
         {
             BinaryFormatter bf = new BinaryFormatter();
             using FileStream file = File.Open(Application.persistentDataPath + "/data.ini", FileMode.Open);
-            tmp = (gameData)bf.Deserialize(file);
+            data = (gameData)bf.Deserialize(file);
             file.Close();
             return true;
         }
@@ -251,7 +251,7 @@ public class mainShopScript : MonoBehaviour
     {
         BinaryFormatter bf = new BinaryFormatter();
         FileStream file = File.Open(Application.persistentDataPath + "/data.ini", FileMode.Create);
-        bf.Serialize(file, tmp);
+        bf.Serialize(file, data);
         file.Close();
     }
 
@@ -262,8 +262,8 @@ public class mainShopScript : MonoBehaviour
 
     private void OnApplicationPause(bool pause)
     {
-        gameData tmp2 = new gameData();
-        if (tmp != tmp2)
+        gameData newData = new gameData();
+        if (data != newData)
         {
             SaveGameData();
         }
