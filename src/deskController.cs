@@ -172,8 +172,8 @@ public class deskController : MonoBehaviour
                     // A tile whose clip name matches no entry keeps 0 and reads as the first type.
                     for(byte cnt = 0; cnt < tileTypes.Count; cnt++)
                     {
-                        AnimatorClipInfo[] animator = hit.collider.gameObject.GetComponent<Animator>().GetCurrentAnimatorClipInfo(0); ;
-                        if (animator[0].clip.name == tileTypes[cnt])
+                        AnimatorClipInfo[] clipInfo = hit.collider.gameObject.GetComponent<Animator>().GetCurrentAnimatorClipInfo(0);
+                        if (clipInfo[0].clip.name == tileTypes[cnt])
                         {
                             grid[i, j] = cnt;
                         }   
@@ -431,8 +431,8 @@ public class deskController : MonoBehaviour
     //------------------------------
     List<GameObject> getMatchesFrom(GameObject fromTile, Vector2 direction)
     {
-        AnimatorClipInfo[] animator = fromTile.GetComponent<Animator>().GetCurrentAnimatorClipInfo(0);
-        string thisType = animator[0].clip.name;
+        AnimatorClipInfo[] clipInfo = fromTile.GetComponent<Animator>().GetCurrentAnimatorClipInfo(0);
+        string thisType = clipInfo[0].clip.name;
 
         List<GameObject> matchingTiles = new List<GameObject>();
         matchingTiles.Add(fromTile);
@@ -492,17 +492,17 @@ public class deskController : MonoBehaviour
         return matchTiles;
     }
     //-------------------------------------
-    IEnumerator clearMatches(List<GameObject> matches, bool bmb = false, GameObject tilE = null)
+    IEnumerator clearMatches(List<GameObject> matches, bool bmb = false, GameObject movedTile = null)
     {
         // Keeps clearing and dropping until no match is left, so cascades are scored. Bomb mode
         // and the moved tile apply only to the first pass.
         do
         {
-            yield return renewTiles(matches, bmb, 0.2f, tilE);
+            yield return renewTiles(matches, bmb, 0.2f, movedTile);
             yield return shiftTilesDown(0.2f);
             matches = getAllMatches();
             bmb = false;
-            tilE = null;
+            movedTile = null;
         } while (matches != null);
            
 
@@ -515,7 +515,7 @@ public class deskController : MonoBehaviour
 
     }
     //--------------------------------------
-    IEnumerator renewTiles(List<GameObject> tileList, bool bmb = false, float time = 0.2f, GameObject tilE = null)
+    IEnumerator renewTiles(List<GameObject> tileList, bool bmb = false, float time = 0.2f, GameObject movedTile = null)
     {
         int[] scr = scoreCalc(tileList, bmb);
         int indx = -1;
@@ -533,11 +533,11 @@ public class deskController : MonoBehaviour
                 }
             }
 
-            if (tilE != null)
+            if (movedTile != null)
             {
                 int arrIndx = -1;
-                AnimatorClipInfo[] animator = tilE.GetComponent<Animator>().GetCurrentAnimatorClipInfo(0); ;
-                string sSelected = animator[0].clip.name;
+                AnimatorClipInfo[] clipInfo = movedTile.GetComponent<Animator>().GetCurrentAnimatorClipInfo(0);
+                string sSelected = clipInfo[0].clip.name;
 
                 for (int i = 0; i < tileTypes.Count; i++)
                 {
@@ -551,7 +551,7 @@ public class deskController : MonoBehaviour
                 // instead.
                 if (arrIndx > -1 && scr[arrIndx] > 4)
                 {
-                    indx = tileList.IndexOf(tilE);
+                    indx = tileList.IndexOf(movedTile);
                 }
 
             }
@@ -717,10 +717,10 @@ public class deskController : MonoBehaviour
         RaycastHit2D hittedTile = Physics2D.Raycast(new Vector2(tmpTile.transform.position.x, tmpTile.transform.position.y), Vector2.up, Mathf.Infinity, layerMask);
         while (hittedTile)
         {
-            Vector2 hrrPos = new Vector2(hittedTile.transform.position.x, hittedTile.transform.position.y);
+            Vector2 hitPos = new Vector2(hittedTile.transform.position.x, hittedTile.transform.position.y);
             allTiles.Add(hittedTile.collider.gameObject);
 
-            hittedTile = Physics2D.Raycast(hrrPos, Vector2.up, Mathf.Infinity, layerMask);
+            hittedTile = Physics2D.Raycast(hitPos, Vector2.up, Mathf.Infinity, layerMask);
         }
 
         return allTiles;

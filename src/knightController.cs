@@ -14,7 +14,7 @@ public class knightController : MonoBehaviour {
     private SpriteRenderer shield;
     private Rigidbody2D rigidBody;
     private Animator anim;
-    private statusBar tmp;
+    private statusBar statusBarScript;
     public bool spec, d;
     public AnimationClip atkAnim;
     public int atk, defUpMultiplier, spUpMultiplier, expUpMultiplier, expDownMultiplier, hpUpMultiplier, hpDrainPercent, spDrainPercent, reflectPercent;
@@ -55,7 +55,7 @@ public class knightController : MonoBehaviour {
         // Parented to the knight so the bar follows him.
         knightStatusBar = Instantiate(StatusBar, new Vector3(transform.position.x + 1.3f, transform.position.y + 1.5f, transform.position.z), Quaternion.identity, transform);
         knightStatusBar.transform.localScale = new Vector3(80, 60, 0);
-        tmp = knightStatusBar.GetComponent<statusBar>();
+        statusBarScript = knightStatusBar.GetComponent<statusBar>();
         statusbarCheck();
         knightcamera = GameObject.Find("level Camera");
     }
@@ -96,7 +96,7 @@ public class knightController : MonoBehaviour {
             if (hp <= maxHp * 20 / 100 && !lowHpEmote) {
                 lowHpEmote = true;
                 emotion.GetComponent<emote>().emotion = "omg";
-                if (lowHpShield) def += (int)(maxDef / 2);
+                if (lowHpShield) def += maxDef / 2;
             }
             else if (hp > maxHp * 20 / 100 && lowHpEmote) {
                 lowHpEmote = false;
@@ -118,19 +118,19 @@ public class knightController : MonoBehaviour {
         }
 	}
     void statusbarCheck() {
-        tmp.maxDef = maxDef;
-        tmp.def = def;
-        tmp.maxHp = maxHp;
-        tmp.hp = hp;
-        tmp.maxSp = maxSp;
-        tmp.sp = sp;
+        statusBarScript.maxDef = maxDef;
+        statusBarScript.def = def;
+        statusBarScript.maxHp = maxHp;
+        statusBarScript.hp = hp;
+        statusBarScript.maxSp = maxSp;
+        statusBarScript.sp = sp;
     }
     public void drawpts(string sign, int amount = 0, bool negative = false) {
-        GameObject knightTmp = Instantiate(knightPoints, new Vector3(transform.position.x + Random.Range(0.5f, 1.6f), transform.position.y + Random.Range(1.0f, 2.1f), transform.position.z), Quaternion.identity);
-        knightTmp.transform.localScale = new Vector3(1.1f, 1.1f, 0);
-        knightTmp.GetComponent<points>().sign = sign;
-        knightTmp.GetComponent<points>().amount = amount;
-        knightTmp.GetComponent<points>().negative = negative;
+        GameObject point = Instantiate(knightPoints, new Vector3(transform.position.x + Random.Range(0.5f, 1.6f), transform.position.y + Random.Range(1.0f, 2.1f), transform.position.z), Quaternion.identity);
+        point.transform.localScale = new Vector3(1.1f, 1.1f, 0);
+        point.GetComponent<points>().sign = sign;
+        point.GetComponent<points>().amount = amount;
+        point.GetComponent<points>().negative = negative;
     }
     void die() {
         d = true;
@@ -208,18 +208,18 @@ public class knightController : MonoBehaviour {
         if(!d){
             // Chains count from 3: a chain of 3 heals one fifth of maxHp, ceiling-rounded, then
             // multiplied; maxHp 30 and chain 4 give 12.
-            int tmp = Mathf.CeilToInt(((float)maxHp / 5) * (chain - 2)) * hpUpMultiplier;
-            hp += tmp;
-            drawpts("heart", tmp);
+            int amount = Mathf.CeilToInt(((float)maxHp / 5) * (chain - 2)) * hpUpMultiplier;
+            hp += amount;
+            drawpts("heart", amount);
         }
     }
     public void spBottle(int chain) {
         if(!d){
             // Chain 5 with multiplier 1 gives 12 sp; sp is not capped here, reaching maxSp makes
             // the next attack a special.
-            int tmp = (chain - 2) * 4 * spUpMultiplier;
-            sp += tmp;
-            drawpts("bottle", tmp);
+            int amount = (chain - 2) * 4 * spUpMultiplier;
+            sp += amount;
+            drawpts("bottle", amount);
         }
     }
     public void coin(int chain) {
@@ -233,10 +233,10 @@ public class knightController : MonoBehaviour {
         if(!d){
             // Chain 3 adds ceil(maxDef/5); the displayed amount can exceed what was kept after the
             // clamp.
-            int tmp = Mathf.CeilToInt(((float)maxDef / 5) * (chain - 2)) * defUpMultiplier;
-            def += tmp;
+            int amount = Mathf.CeilToInt(((float)maxDef / 5) * (chain - 2)) * defUpMultiplier;
+            def += amount;
             if (def > maxDef) def = maxDef;
-            drawpts("shield", tmp);
+            drawpts("shield", amount);
         }
     }
     public void iceCube(int chain) {
@@ -349,15 +349,15 @@ public class knightController : MonoBehaviour {
                 {
                     if (hpDrainPercent > 0)
                     {
-                        int tmp = Mathf.CeilToInt((maxHp * hpDrainPercent / 100f));
-                        drawpts("heart", tmp);
-                        hp += tmp;
+                        int amount = Mathf.CeilToInt((maxHp * hpDrainPercent / 100f));
+                        drawpts("heart", amount);
+                        hp += amount;
                     }
                     if (spDrainPercent > 0)
                     {
-                        int tmp = Mathf.CeilToInt((maxSp * spDrainPercent / 100f));
-                        drawpts("bottle", tmp);
-                        sp += tmp;
+                        int amount = Mathf.CeilToInt((maxSp * spDrainPercent / 100f));
+                        drawpts("bottle", amount);
+                        sp += amount;
                     }
                     ausor.Stop();
                     ausor.clip = atackSound;
@@ -365,10 +365,10 @@ public class knightController : MonoBehaviour {
                     anim.SetTrigger("atack");
                     // Cooldown shrinks with level but never below the attack clip length;
                     // lvl/aspdLvl is integer division when both are ints.
-                    var tmpTime = 4f - lvl / lvGen.aspdLvl;
+                    var cooldown = 4f - lvl / lvGen.aspdLvl;
 
-                    if (tmpTime < atkAnim.length) tmpTime = atkAnim.length;
-                    Invoke("unAtack", tmpTime);
+                    if (cooldown < atkAnim.length) cooldown = atkAnim.length;
+                    Invoke("unAtack", cooldown);
                     atakin = true;
                 }
             } else {
@@ -376,15 +376,15 @@ public class knightController : MonoBehaviour {
                 {
                     if (hpDrainPercent > 0)
                     {
-                        int tmp = Mathf.CeilToInt((maxHp * hpDrainPercent / 100f));
-                        drawpts("heart", tmp);
-                        hp += tmp;
+                        int amount = Mathf.CeilToInt((maxHp * hpDrainPercent / 100f));
+                        drawpts("heart", amount);
+                        hp += amount;
                     }
                     if (spDrainPercent > 0)
                     {
-                        int tmp = Mathf.CeilToInt((maxSp * spDrainPercent / 100f));
-                        drawpts("bottle", tmp);
-                        sp += tmp;
+                        int amount = Mathf.CeilToInt((maxSp * spDrainPercent / 100f));
+                        drawpts("bottle", amount);
+                        sp += amount;
                     }
                     special();
                     Invoke("unAtack", 1);

@@ -38,7 +38,7 @@ public class meleeMobController : MonoBehaviour
     bool atakin;
 
     GameObject mobStatusBar;
-    statusBar tmp;
+    statusBar statusBarScript;
     AudioSource auso;
     AudioSource deskAuso;
     PolygonCollider2D mobCol;
@@ -78,9 +78,9 @@ public class meleeMobController : MonoBehaviour
         }
         hit = false;
         d = false;
-        tmp = mobStatusBar.GetComponent<statusBar>();
-        tmp.maxHp = hp;
-        tmp.hp = hp;
+        statusBarScript = mobStatusBar.GetComponent<statusBar>();
+        statusBarScript.maxHp = hp;
+        statusBarScript.hp = hp;
     }
 
     
@@ -90,7 +90,7 @@ public class meleeMobController : MonoBehaviour
         {
             // The bar is pushed every frame; statusBar clamps it to 0..maxHp, so negative hp shows
             // as empty.
-            tmp.hp = hp;
+            statusBarScript.hp = hp;
 
             if (hp <= 0)
                 die();

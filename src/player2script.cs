@@ -24,7 +24,7 @@ public class player2script : MonoBehaviour
     
     Animator anim;
 
-    statusBar tmp;
+    statusBar statusBarScript;
 
     bool lessThanHalfEmote;
     bool lowHpEmote;
@@ -52,7 +52,7 @@ public class player2script : MonoBehaviour
         // parent's scale.
         knightStatusBar = Instantiate(StatusBar, new Vector3(transform.position.x + 1.3f, transform.position.y + 1.5f, transform.position.z), Quaternion.identity, transform);
         knightStatusBar.transform.localScale = new Vector3(80, 60, 0);
-        tmp = knightStatusBar.GetComponent<statusBar>();
+        statusBarScript = knightStatusBar.GetComponent<statusBar>();
         statusbarCheck();
     }
 
@@ -128,11 +128,11 @@ public class player2script : MonoBehaviour
 
     void statusbarCheck()
     {
-        tmp.maxDef = maxDef;
-        tmp.def = def;
-        tmp.maxHp = maxHp;
-        tmp.hp = hp;
-        tmp.maxSp = maxSp;
-        tmp.sp = sp;
+        statusBarScript.maxDef = maxDef;
+        statusBarScript.def = def;
+        statusBarScript.maxHp = maxHp;
+        statusBarScript.hp = hp;
+        statusBarScript.maxSp = maxSp;
+        statusBarScript.sp = sp;
     }
 }

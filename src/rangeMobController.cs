@@ -19,7 +19,7 @@ public class rangeMobController : MonoBehaviour
     LevelGenerate lvGen;
     GameObject knight, mobStatusBar;
     bool hit, atakin;
-    statusBar tmp;
+    statusBar statusBarScript;
     float distanceTrashold;
     AudioSource auso, deskAuso;
     PolygonCollider2D mobCol, knightCol;
@@ -56,9 +56,9 @@ public class rangeMobController : MonoBehaviour
         }
         hit = false;
         d = false;
-        tmp = mobStatusBar.GetComponent<statusBar>();
-        tmp.maxHp = hp;
-        tmp.hp = hp;
+        statusBarScript = mobStatusBar.GetComponent<statusBar>();
+        statusBarScript.maxHp = hp;
+        statusBarScript.hp = hp;
         distanceTrashold = Random.Range(-0.5f, 0.5f);
     }
 
@@ -67,7 +67,7 @@ public class rangeMobController : MonoBehaviour
     {
         if (!d)
         {
-            tmp.hp = hp;
+            statusBarScript.hp = hp;
             if (hp <= 0)
             {
                 die();
@@ -163,12 +163,12 @@ public class rangeMobController : MonoBehaviour
     public void dmgIt(int amount)
     {
         hp -= amount;
-        GameObject tmp = Instantiate(points, new Vector3(transform.position.x + Random.Range(-3f, -1.1f), transform.position.y + Random.Range(1f, 2.1f), transform.position.z), Quaternion.identity);
-        tmp.transform.localScale = new Vector3(1.1f, 1.1f, 0f);
-        tmp.GetComponent<points>().heartNegative = Color.yellow;
-        tmp.GetComponent<points>().sign = "heart";
-        tmp.GetComponent<points>().amount = amount;
-        tmp.GetComponent<points>().negative = true;
+        GameObject point = Instantiate(points, new Vector3(transform.position.x + Random.Range(-3f, -1.1f), transform.position.y + Random.Range(1f, 2.1f), transform.position.z), Quaternion.identity);
+        point.transform.localScale = new Vector3(1.1f, 1.1f, 0f);
+        point.GetComponent<points>().heartNegative = Color.yellow;
+        point.GetComponent<points>().sign = "heart";
+        point.GetComponent<points>().amount = amount;
+        point.GetComponent<points>().negative = true;
     }
 
     void die()
@@ -237,8 +237,8 @@ public class rangeMobController : MonoBehaviour
     void drawBullet()
     {
         GameObject fireSpot = transform.GetChild(0).gameObject;
-        GameObject tmp = Instantiate(fireSpot, new Vector2(fireSpot.transform.position.x, fireSpot.transform.position.y), Quaternion.identity, transform);
-        tmp.GetComponent<bulletController>().bulletAnimator = bulletAnimator;
+        GameObject bullet = Instantiate(fireSpot, new Vector2(fireSpot.transform.position.x, fireSpot.transform.position.y), Quaternion.identity, transform);
+        bullet.GetComponent<bulletController>().bulletAnimator = bulletAnimator;
     }
 
     void unAtack()
