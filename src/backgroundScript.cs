@@ -67,9 +67,9 @@ public class backgroundScript : MonoBehaviour
         }
         else
         {
-            Color tmpColor = Color.white;
-            tmpColor.a = 0.5f;
-            music.GetComponent<SpriteRenderer>().color = tmpColor;
+            Color alpha = Color.white;
+            alpha.a = 0.5f;
+            music.GetComponent<SpriteRenderer>().color = alpha;
             musicSource.volume = 0;
             music.GetComponent<musicButton>().mute = true;
         }
@@ -82,9 +82,9 @@ public class backgroundScript : MonoBehaviour
         }
         else
         {
-            Color tmpColor = Color.white;
-            tmpColor.a = 0.5f;
-            sfx.GetComponent<SpriteRenderer>().color = tmpColor;
+            Color alpha = Color.white;
+            alpha.a = 0.5f;
+            sfx.GetComponent<SpriteRenderer>().color = alpha;
             sfxSource.volume = 0;
             sfx.GetComponent<sfxButton>().mute = true;
         }

@@ -10,12 +10,12 @@ public class crystals : MonoBehaviour
     void Start()
     {
         currCol = col;
-        string tmp = "" + col;
-        if (col > 99999) tmp = "99999";
+        string str = "" + col;
+        if (col > 99999) str = "99999";
         for (int i = 0; i < 5; i++) numbers[i].sprite = null;
-        for (int i = 0; i < tmp.Length; i++)
+        for (int i = 0; i < str.Length; i++)
         {
-            int idx = (int)char.GetNumericValue(tmp[i]);
+            int idx = (int)char.GetNumericValue(str[i]);
             numbers[i].sprite = numberSprites[idx];
         }
     }
@@ -24,12 +24,12 @@ public class crystals : MonoBehaviour
         if (currCol != col)
         {
             currCol = col;
-            string tmp = "" + col;
-            if (col > 99999) tmp = "99999";
+            string str = "" + col;
+            if (col > 99999) str = "99999";
             for (int i = 0; i < 5; i++) numbers[i].sprite = null;
-            for (int i = 0; i < tmp.Length; i++)
+            for (int i = 0; i < str.Length; i++)
             {
-                int idx = (int)char.GetNumericValue(tmp[i]);
+                int idx = (int)char.GetNumericValue(str[i]);
                 numbers[i].sprite = numberSprites[idx];
             }
         }

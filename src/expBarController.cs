@@ -72,9 +72,9 @@ public class expBarController : MonoBehaviour
             maxExp = knight.maxExp;
             // Example: 45 of 200 exp gives ceil(22.5) = 23; 100 or more leaves the bar as it was,
             // since the array holds indices 0..99.
-            int num1 = Mathf.CeilToInt((exp * 100f) / maxExp);
-            if (num1 < 100)
-                barSprite.sprite = bar[num1];
+            int fill = Mathf.CeilToInt((exp * 100f) / maxExp);
+            if (fill < 100)
+                barSprite.sprite = bar[fill];
         }
     }
 }

@@ -8,8 +8,8 @@ public class inventoryCameraScript : MonoBehaviour
     public float startTrashold;
     public float endTrashold;
 
-    mainInventoryScript mn;
-    mainShopScript mn2;
+    mainInventoryScript inventoryMain;
+    mainShopScript shopMain;
     float maxY;
     bool draggin;
     bool cantDrag;
@@ -20,35 +20,35 @@ public class inventoryCameraScript : MonoBehaviour
     {
         if (SceneManager.GetActiveScene().name.Contains("inventory"))
         {
-            mn = mainscript.GetComponent<mainInventoryScript>();
+            inventoryMain = mainscript.GetComponent<mainInventoryScript>();
         }
 
         if (SceneManager.GetActiveScene().name.Contains("shop"))
         {
-            mn2 = mainscript.GetComponent<mainShopScript>();
+            shopMain = mainscript.GetComponent<mainShopScript>();
         }
     }
 
     // Update is called once per frame
     void Update()
     {
-        if (mn != null)
+        if (inventoryMain != null)
         {
-            draggin = mn.draggin;
-            fade = mn.fade.activeSelf;
-            if (mn.lastItemPosY != maxY)
+            draggin = inventoryMain.draggin;
+            fade = inventoryMain.fade.activeSelf;
+            if (inventoryMain.lastItemPosY != maxY)
             {
-                maxY = mn.lastItemPosY;
+                maxY = inventoryMain.lastItemPosY;
             }
 
         }
-        else if (mn2 != null)
+        else if (shopMain != null)
         {
-            draggin = mn2.canv.activeSelf;
-            fade = mn2.fade.activeSelf;
-            if (mn2.lastItemPosY != maxY)
+            draggin = shopMain.canv.activeSelf;
+            fade = shopMain.fade.activeSelf;
+            if (shopMain.lastItemPosY != maxY)
             {
-                maxY = mn2.lastItemPosY;
+                maxY = shopMain.lastItemPosY;
             }
         }
 

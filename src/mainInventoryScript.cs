@@ -102,24 +102,24 @@ public class mainInventoryScript : MonoBehaviour
                 {
                     Vector3 wearedItemPos1 = new Vector3(weared1.transform.position.x, weared1.transform.position.y, 0);
 
-                    GameObject dib1 = Instantiate(allItems[wearedItems[0] - 1], wearedItemPos1, Quaternion.identity);
+                    GameObject wearedItem1 = Instantiate(allItems[wearedItems[0] - 1], wearedItemPos1, Quaternion.identity);
 
-                    dib1.GetComponent<SpriteRenderer>().maskInteraction = SpriteMaskInteraction.None;
-                    dib1.transform.GetChild(0).gameObject.SetActive(false);
+                    wearedItem1.GetComponent<SpriteRenderer>().maskInteraction = SpriteMaskInteraction.None;
+                    wearedItem1.transform.GetChild(0).gameObject.SetActive(false);
 
-                    dib1.layer = LayerMask.NameToLayer("level");
+                    wearedItem1.layer = LayerMask.NameToLayer("level");
 
                 }
                 if (wearedItems[1] != 0 && data.userLvl > 29)
                 {
                     Vector3 wearedItemPos2 = new Vector3(weared2.transform.position.x, weared2.transform.position.y, 0);
 
-                    GameObject dib2 = Instantiate(allItems[wearedItems[1] - 1], wearedItemPos2, Quaternion.identity);
+                    GameObject wearedItem2 = Instantiate(allItems[wearedItems[1] - 1], wearedItemPos2, Quaternion.identity);
 
-                    dib2.GetComponent<SpriteRenderer>().maskInteraction = SpriteMaskInteraction.None;
-                    dib2.transform.GetChild(0).gameObject.SetActive(false);
+                    wearedItem2.GetComponent<SpriteRenderer>().maskInteraction = SpriteMaskInteraction.None;
+                    wearedItem2.transform.GetChild(0).gameObject.SetActive(false);
 
-                    dib2.layer = LayerMask.NameToLayer("level");
+                    wearedItem2.layer = LayerMask.NameToLayer("level");
                 }
             }
         }
@@ -237,13 +237,13 @@ public class mainInventoryScript : MonoBehaviour
         }
 
         newPos = new Vector2(weared1.transform.position.x, weared1.transform.position.y);
-        GameObject dib = whatsHere(newPos);
+        GameObject wearedItem = whatsHere(newPos);
 
-        if (dib != null && !dib.name.Contains("Slot"))
+        if (wearedItem != null && !wearedItem.name.Contains("Slot"))
         {
             for (int i = 0; i < allItems.Count; i++)
             {
-                if (dib.name.Contains(allItems[i].name))
+                if (wearedItem.name.Contains(allItems[i].name))
                 {
                     wearedItems[0] = i + 1;
                 }
@@ -255,13 +255,13 @@ public class mainInventoryScript : MonoBehaviour
         }
 
         newPos = new Vector2(weared2.transform.position.x, weared2.transform.position.y);
-        dib = whatsHere(newPos);
+        wearedItem = whatsHere(newPos);
 
-        if (dib != null && !dib.name.Contains("Slot"))
+        if (wearedItem != null && !wearedItem.name.Contains("Slot"))
         {
             for (int i = 0; i < allItems.Count; i++)
             {
-                if (dib.name.Contains(allItems[i].name))
+                if (wearedItem.name.Contains(allItems[i].name))
                 {
                     wearedItems[1] = i + 1;
                 }

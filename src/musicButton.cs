@@ -8,9 +8,9 @@ public class musicButton : MonoBehaviour
         mute = !mute;
         if (mute == true)
         {
-            Color tmp = Color.white;
-            tmp.a = 0.5f;
-            GetComponent<SpriteRenderer>().color = tmp;
+            Color alpha = Color.white;
+            alpha.a = 0.5f;
+            GetComponent<SpriteRenderer>().color = alpha;
             transform.GetChild(0).GetComponent<Animator>().SetTrigger("silence");
             GetComponent<AudioSource>().volume = 0f;
         }

@@ -13,23 +13,23 @@ public class propertiesScript : MonoBehaviour
     public int sh;
 
     string str;
-    int pwr1, h1, sh1, pwrOld, hOld, shOld;
+    int pwrShown, hShown, shShown, pwrOld, hOld, shOld;
     // Start is called before the first frame update
     void Start()
     {
-        pwr1 = pwr;
+        pwrShown = pwr;
         pwrOld = pwr;
-        h1 = h;
+        hShown = h;
         hOld = h;
-        sh1 = sh;
+        shShown = sh;
         shOld = sh;
 
-        if (pwr1 > 999999)
+        if (pwrShown > 999999)
         {
-            pwr1 = 999999;
+            pwrShown = 999999;
         }
 
-        str = pwr1 + "";
+        str = pwrShown + "";
 
         for (int i = 0; i < 6; i++)
         {
@@ -46,12 +46,12 @@ public class propertiesScript : MonoBehaviour
             }
         }
 
-        if (h1 > 999999)
+        if (hShown > 999999)
         {
-            h1 = 999999;
+            hShown = 999999;
         }
 
-        str = h1 + "";
+        str = hShown + "";
 
         for (int i = 0; i < 6; i++)
         {
@@ -68,12 +68,12 @@ public class propertiesScript : MonoBehaviour
             }
         }
 
-        if (sh1 > 999999)
+        if (shShown > 999999)
         {
-            sh1 = 999999;
+            shShown = 999999;
         }
 
-        str = sh1 + "";
+        str = shShown + "";
 
         for (int i = 0; i < 6; i++)
         {
@@ -94,16 +94,16 @@ public class propertiesScript : MonoBehaviour
     // Update is called once per frame
     void Update()
     {
-        if (sh != sh1)
+        if (sh != shShown)
         {
-            sh1 = sh;
+            shShown = sh;
 
-            if (sh1 > 999999)
+            if (shShown > 999999)
             {
-                sh1 = 999999;
+                shShown = 999999;
             }
 
-            str = sh1 + "";
+            str = shShown + "";
 
             for (int i = 0; i < 6; i++)
             {
@@ -120,7 +120,7 @@ public class propertiesScript : MonoBehaviour
                 }
             }
 
-            if (sh1 == shOld)
+            if (shShown == shOld)
             {
                 for (int i = 0; i < 6; i++)
                 {
@@ -144,16 +144,16 @@ public class propertiesScript : MonoBehaviour
         }
 
 
-        if (pwr != pwr1)
+        if (pwr != pwrShown)
         {
-            pwr1 = pwr;
+            pwrShown = pwr;
 
-            if (pwr1 > 999999)
+            if (pwrShown > 999999)
             {
-                pwr1 = 999999;
+                pwrShown = 999999;
             }
 
-            str = pwr1 + "";
+            str = pwrShown + "";
 
             for (int i = 0; i < 6; i++)
             {
@@ -170,7 +170,7 @@ public class propertiesScript : MonoBehaviour
                 }
             }
 
-            if (pwr1 == pwrOld)
+            if (pwrShown == pwrOld)
             {
                 for (int i = 0; i < 6; i++)
                 {
@@ -192,16 +192,16 @@ public class propertiesScript : MonoBehaviour
             }
         }
 
-        if (h != h1)
+        if (h != hShown)
         {
-            h1 = h;
+            hShown = h;
 
-            if (h1 > 999999)
+            if (hShown > 999999)
             {
-                h1 = 999999;
+                hShown = 999999;
             }
 
-            str = h1 + "";
+            str = hShown + "";
 
             for (int i = 0; i < 6; i++)
             {
@@ -218,7 +218,7 @@ public class propertiesScript : MonoBehaviour
                 }
             }
 
-            if (h1 == hOld)
+            if (hShown == hOld)
             {
                 for (int i = 0; i < 6; i++)
                 {

@@ -9,9 +9,9 @@ public class shopButton : MonoBehaviour
     public bool shopexist;
     private void Start()
     {
-        Color tmp = Color.white;
-        tmp.a = 0.3f;
-        if (!shopexist) GetComponent<SpriteRenderer>().color = tmp;
+        Color alpha = Color.white;
+        alpha.a = 0.3f;
+        if (!shopexist) GetComponent<SpriteRenderer>().color = alpha;
         else GetComponent<SpriteRenderer>().color = Color.white;
     }
     private void OnMouseDown()

@@ -74,10 +74,10 @@ public class timerScript : MonoBehaviour
 
                 for (int i = 0; i < 2; i++)
                 {
-                    int num = (int)char.GetNumericValue(strMin[i]);
-                    int num1 = (int)char.GetNumericValue(strSec[i]);
-                    minutes[i].sprite = numbers[num];
-                    seconds[i].sprite = numbers[num1];
+                    int idxMin = (int)char.GetNumericValue(strMin[i]);
+                    int idxSec = (int)char.GetNumericValue(strSec[i]);
+                    minutes[i].sprite = numbers[idxMin];
+                    seconds[i].sprite = numbers[idxSec];
                 }
 
             }
