@@ -9,7 +9,7 @@ using UnityEngine;
 public class backgroundScript : MonoBehaviour
 {
 
-    #region Compoonets
+    #region Components
 
     public GameObject buble;
     public GameObject calendar;
@@ -43,17 +43,13 @@ public class backgroundScript : MonoBehaviour
         {
             data.stageTime.Add(0);
 
-            int[] a = { 6, 5, 5, 6 };
-            data.maxMobCount = a;
+            data.maxMobCount = new int[] { 6, 5, 5, 6 };
 
-            int[] b = { 1, 30, 50, 65 };
-            data.maxMobCountStartLvl = b;
+            data.maxMobCountStartLvl = new int[] { 1, 30, 50, 65 };
 
-            int[] c = { 29, 50, 65, 80 };
-            data.maxMobCountEndLvl = c;
+            data.maxMobCountEndLvl = new int[] { 29, 50, 65, 80 };
 
-            int[] d = { 1, 2, 3, 4 };
-            data.mobExpMultiplier = d;
+            data.mobExpMultiplier = new int[] { 1, 2, 3, 4 };
             SaveGameData();
         }
 
@@ -105,31 +101,21 @@ public class backgroundScript : MonoBehaviour
     
     private void datafileCreator()
     {
-        List<int> emptyList = new List<int>();
-
-        data.inventoryItems = emptyList;
+        data.inventoryItems = new List<int>();
         data.lastLoginDate = DateTime.Now.Date;
         data.todayWatchedADs = 0;
         data.musicVolume = 0.8f;
         data.sfxVolume = 1f;
         data.stage = 0;
-        List<float> stageTimes = new List<float>();
-        float[] stageTimesArr = new float[4];
-        stageTimes.AddRange(stageTimesArr);
-        data.stageTime = stageTimes;
+        data.stageTime = new List<float>(new float[4]);
         data.userCrystals = 0;
         data.userLvl = 1;
         data.userExp = 0;
-        int[] wearedItemsArr = new int[2];
-        data.wearedItems = wearedItemsArr;
-        int[] maxMobCount = { 6, 5, 5, 6 };
-        data.maxMobCount = maxMobCount;
-        int[] maxMobCountStartLvl = { 1, 30, 50, 65 };
-        data.maxMobCountStartLvl = maxMobCountStartLvl;
-        int[] maxMobCountEndLvl = { 29, 50, 65, 80 };
-        data.maxMobCountEndLvl = maxMobCountEndLvl;
-        int[] mobExpMultiplier = { 1, 2, 3, 4 };
-        data.mobExpMultiplier = mobExpMultiplier;
+        data.wearedItems = new int[2];
+        data.maxMobCount = new int[] { 6, 5, 5, 6 };
+        data.maxMobCountStartLvl = new int[] { 1, 30, 50, 65 };
+        data.maxMobCountEndLvl = new int[] { 29, 50, 65, 80 };
+        data.mobExpMultiplier = new int[] { 1, 2, 3, 4 };
 
         SaveGameData();
     }
