@@ -363,8 +363,7 @@ public class knightController : MonoBehaviour {
                     ausor.clip = atackSound;
                     ausor.Play();
                     anim.SetTrigger("atack");
-                    // Cooldown shrinks with level but never below the attack clip length;
-                    // lvl/aspdLvl is integer division when both are ints.
+                    // Cooldown shrinks with level but never below the attack clip length.
                     var cooldown = 4f - lvl / lvGen.aspdLvl;
 
                     if (cooldown < atkAnim.length) cooldown = atkAnim.length;

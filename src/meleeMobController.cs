@@ -253,7 +253,7 @@ public class meleeMobController : MonoBehaviour
             auso.Play();
 
             anim.SetTrigger("atack");
-            // Integer division: with lvl 7 and aspdLvl 3 this gives 5 - 2 = 3 s; the cooldown is
+            // With lvl 7 and aspdLvl 3.5 this gives 5 - 2 = 3 s; the cooldown is
             // never shorter than the attack animation.
             float timing = 5 - lvl / lvGen.aspdLvl;
 

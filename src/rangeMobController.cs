@@ -176,7 +176,7 @@ public class rangeMobController : MonoBehaviour
         auso.Stop();
         auso.clip = dieSound;
         auso.Play();
-        gameObject.layer = 11; //dead layer
+        gameObject.layer = LayerMask.NameToLayer("dead");
         transform.GetChild(1).gameObject.layer = LayerMask.NameToLayer("dead");
         d = true;
         if (!boss)
