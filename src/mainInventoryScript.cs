@@ -209,7 +209,7 @@ public class mainInventoryScript : MonoBehaviour
         RaycastHit2D hit;
         int count = 0;
         Vector2 newPos = new Vector2(-1.5f, 10);
-        int layerMask = 1 << 13;
+        int layerMask = 1 << LayerMask.NameToLayer("Dialogs");
         do
         {
             hit = Physics2D.Raycast(newPos, Vector2.down, Mathf.Infinity, layerMask);
@@ -278,7 +278,7 @@ public class mainInventoryScript : MonoBehaviour
         RaycastHit2D hit;
         int count = 0;
         Vector2 newPos = new Vector2(-1.5f, 10);
-        int layerMask = 1 << 13;
+        int layerMask = 1 << LayerMask.NameToLayer("Dialogs");
 
         do
         {

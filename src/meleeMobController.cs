@@ -158,7 +158,7 @@ public class meleeMobController : MonoBehaviour
 
             //----------------HIT EFFECT !!!!!--------------------
 
-            int layermask = (1 << 12);
+            int layermask = (1 << LayerMask.NameToLayer("mobs"));
             Vector2 origin = new Vector2(collision.transform.position.x + 1, collision.transform.position.y);
             var rayHit = Physics2D.Raycast(origin, Vector2.left, Mathf.Infinity, layermask);
             if (rayHit)

@@ -148,7 +148,7 @@ public class rangeMobController : MonoBehaviour
                 dmgIt(dmgAmount);
                 hit = true;
                 Invoke("unhit", 0.3f);
-                int layerMask = (1 << 12);
+                int layerMask = (1 << LayerMask.NameToLayer("mobs"));
                 Vector2 pos = new Vector2(collision.transform.position.x + 1, collision.transform.position.y);
                 RaycastHit2D hitRay = Physics2D.Raycast(pos, Vector2.left, Mathf.Infinity, layerMask);
                 if (hitRay)
