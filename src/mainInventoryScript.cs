@@ -170,10 +170,10 @@ public class mainInventoryScript : MonoBehaviour
 
         if (td && Input.GetMouseButtonDown(0))
         {
-            Vector2 tmpPosition = Camera.main.ScreenToWorldPoint(new Vector2(Input.mousePosition.x, Input.mousePosition.y));
-            tmpPosition += new Vector2(0, invCam.transform.position.y);
+            Vector2 tapPos = Camera.main.ScreenToWorldPoint(new Vector2(Input.mousePosition.x, Input.mousePosition.y));
+            tapPos += new Vector2(0, invCam.transform.position.y);
 
-            GameObject dial = whatsHere(tmpPosition);
+            GameObject dial = whatsHere(tapPos);
             if (dial != null && dial.name == "trashDialog" && trowAwayItem != null)
             {
                 trowAwayItem.SendMessage("destroed");
