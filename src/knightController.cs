@@ -325,7 +325,8 @@ public class knightController : MonoBehaviour {
             // hit pauses running for 0.2 seconds.
             hit = true;
             Invoke("unhit", 0.2f);
-            // The level layer only, cast rightward from just left of the weapon to place the hit effect.
+            // The level layer only, cast rightward from just left of the weapon to place the hit
+            // effect.
             var layerMask = 1 << LayerMask.NameToLayer("level");
             var pos = new Vector2(collision.transform.position.x - 1f, collision.transform.position.y);
             var hit2d = Physics2D.Raycast(pos, Vector2.right, layerMask: layerMask, distance: Mathf.Infinity);
